@@ -1,0 +1,22 @@
+using NorroRex.Constants;
+using NorroRex.ModelObjects.General;
+using NorroRex.ModelObjects.Sections;
+
+namespace ModelComparer.ObjectComparators;
+
+internal class SectionComparator : IModelObjectComparator
+{
+    public bool AreEqual(ModelObject a, ModelObject b)
+    {
+        return a is Section aSection &&
+               b is Section bSection &&
+               AreEqual(aSection, bSection);
+    }
+
+    public bool AreEqual(Section a, Section b)
+    {
+        return a.SectionType == SectionType.HotRolledStandard && b.SectionType == SectionType.HotRolledStandard
+            ? a.Name == b.Name
+            : a.SectionType == b.SectionType && a.Parameters == b.Parameters;
+    }
+}

@@ -1,0 +1,43 @@
+namespace NorroRex.ModelObjects
+{
+	public class DocPicture : CSModelObjectNamed
+	{
+		public int WidthPixels { get; set; }
+		public int HeightPixels { get; set; }
+		public int WidthMM { get; set; }
+		public int HeightMM { get; set; }
+		public byte[] Image { get; set; }
+
+		public override bool IsValid() => Image != null && WidthMM != 0 && HeightMM != 0;
+
+		public override void Serialize(Serialization.ISerializer serializer)
+		{
+			serializer.Serialize(this);
+		}
+
+		public class DeserializationProxy : CSModelObjectProxy<DocPicture>
+		{
+			public string Name { get; set; } = "";
+			public int WidthPixels { get; set; }
+			public int HeightPixels { get; set; }
+			public int WidthMM { get; set; }
+			public int HeightMM { get; set; }
+			public byte[] Image { get; set; }
+			protected override bool IsSetDerived => Image != null;
+			protected override DocPicture DeserializeDerived()
+			{
+				return new DocPicture()
+				{
+					Name = Name,
+					Image = Image,
+					HeightMM = HeightMM,
+					WidthMM = WidthMM,
+					HeightPixels = HeightPixels,
+					WidthPixels = WidthPixels,
+					OwnerGuid = OwnerGuid,
+					InstanceGuid = InstanceGuid
+				};
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+using NorroRex.Serialization;
+
+namespace NorroRex.ModelObjects
+{
+  [DataContract]
+  public abstract class CSModelObjectNamed : CSModelObject, IName
+  {
+    [DataMember]
+    public string Name { get; set; } = "";
+  }
+}

@@ -1,0 +1,7 @@
+using NorroRex.MathObjects;
+
+namespace NorroRex.ModelObjects {
+    public interface IBoundingBox {
+        BoundingBox BoundingBox { get; }
+    }
+}

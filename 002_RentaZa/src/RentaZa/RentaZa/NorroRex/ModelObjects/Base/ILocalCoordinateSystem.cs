@@ -1,0 +1,7 @@
+using NorroRex.ModelObjects.Geometry;
+
+namespace NorroRex.ModelObjects {
+    public interface ILocalCoordinateSystem {
+        CoordinateSystem LocalCoordinateSystem { get; }
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace NorroRex.ModelObjects {
+    public interface IOwnedObject {
+        Guid OwnerGuid { get; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace NorroRex.ModelObjects {
+    public interface IValidable {
+        bool IsValid();
+    }
+}

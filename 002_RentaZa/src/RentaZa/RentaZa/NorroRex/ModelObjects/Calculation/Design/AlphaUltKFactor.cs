@@ -1,0 +1,6 @@
+namespace NorroRex.ModelObjects.Calculation.Design {
+    public enum AlphaUltKFactor {
+        SmallestPerBeam,
+        SmallestInModelPortion
+    }
+}

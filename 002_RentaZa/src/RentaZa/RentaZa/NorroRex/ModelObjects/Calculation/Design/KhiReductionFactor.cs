@@ -1,0 +1,6 @@
+namespace NorroRex.ModelObjects.Calculation.Design {
+    public enum KhiReductionFactor {
+        SmallerBetween_Khi_KhiLT,
+        InterpolateBetween_Khi_KhiLT
+    }
+}

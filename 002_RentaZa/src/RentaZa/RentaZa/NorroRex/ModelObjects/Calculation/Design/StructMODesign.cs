@@ -1,0 +1,6 @@
+namespace NorroRex.ModelObjects.Calculation.Design {
+    public enum DesignOrder {
+        FirstOrder,
+        HighestOrder
+    }
+}

@@ -1,0 +1,6 @@
+namespace NorroRex.ModelObjects.General {
+    public enum CalcType {
+        CalcElastic = 0,
+        CalcPlastic = 1
+    }
+}

@@ -1,0 +1,6 @@
+namespace NorroRex.ModelObjects.Load.Wind {
+    public enum PlacementDirection {
+        Y = 0,
+        Z = 1
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace NorroRex.ModelObjects.Sections {
+    using Geometry;
+
+    public interface IOutLineGenerator {
+        IEnumerable<Polygon> GenerateOutline();
+    }
+}

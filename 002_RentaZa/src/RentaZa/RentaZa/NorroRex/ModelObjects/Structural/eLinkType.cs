@@ -1,0 +1,6 @@
+namespace NorroRex.ModelObjects.Structural {
+    public enum eLinkType {
+        Point = 0,
+        Line = 1
+    }
+}

@@ -1,5 +1,4 @@
 using NorroRex.MathObjects;
-using NorroRex.ModelObjects.Bars;
 using NorroRex.ModelObjects.General;
 using NorroRex.Serialization;
 using NorroRex.Serialization.CSDBDeserialization;

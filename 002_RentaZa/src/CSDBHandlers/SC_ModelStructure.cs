@@ -1,12 +1,10 @@
 using NorroRex.MathObjects;
 using NorroRex.ModelObjects;
-using NorroRex.ModelObjects.Attrib;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Load;
 using NorroRex.ModelObjects.Material;
 using NorroRex.ModelObjects.Result;
-using NorroRex.ModelObjects.Results;
 using NorroRex.ModelObjects.Sections;
 using NorroRex.ModelObjects.Structural;
 using RentaZa.Serialization;
@@ -647,7 +645,7 @@ namespace NorroRex.Serialization
             foreach (var polygon in obj.Polygons)
                 this.Serialize(polygon);
             foreach (var material in obj.Materials)
-                this.Serialize(material);
+                material.Serialize(this);
             foreach (var plateSegment in obj.PlateSegments)
                 this.Serialize(plateSegment);
 
@@ -670,7 +668,7 @@ namespace NorroRex.Serialization
             if (obj.Edge != null)
                 obj.Edge.Serialize(this);
 
-            this.SerializeBase(obj, (int)ObjectType.SECDRAFT_PLATESEGMENT);
+            this.SerializeBase(obj, (int)ObjectType.SECDRAFT_PLATE_SEGMENT);
             this.serializer.SerializeAttr("SECDRAFT_PLATESEGMENT_EdgeID", AttrValueType.eGUID, obj.Edge);
             this.serializer.SerializeAttr("SECDRAFT_PLATESEGMENT_Thickness", AttrValueType.eFLOAT, obj.Thickness, Unit.noUnit);
             this.serializer.SerializeAttr("SECDRAFT_PLATESEGMENT_Eccentricity", AttrValueType.eINT, obj.Eccentricty);
@@ -1011,8 +1009,8 @@ namespace NorroRex.Serialization
             this.serializer.SerializeAttr("PLATEFORCE_PointID_1", AttrValueType.eGUID, (obj as LinearSurfaceLoad)?.CSPoint1);
             this.serializer.SerializeAttr("PLATEFORCE_PointID_2", AttrValueType.eGUID, (obj as LinearSurfaceLoad)?.CSPoint2);
             this.serializer.SerializeAttr("PLATEFORCE_PointID_3", AttrValueType.eGUID, (obj as LinearSurfaceLoad)?.CSPoint3);
-            this.serializer.SerializeAttr("PLATEFORCE_DistType", AttrValueType.eINT, (eLinearityDirection?)(obj as LinearSurfaceLoad)?.Distribution ?? eLinearityDirection.NOT_SPECIFIED);
-            this.serializer.SerializeAttr("PLATEFORCE_LoadDir", AttrValueType.eINT, (eAxis?)(obj as LinearSurfaceLoad)?.LoadDirection ?? eAxis.GLOBAL_X);
+            this.serializer.SerializeAttr("PLATEFORCE_DistType", AttrValueType.eINT, (eLinearityDirection?)(obj as LinearSurfaceLoad)?.Distribution ?? eLinearityDirection.Local_X);
+            this.serializer.SerializeAttr("PLATEFORCE_LoadDir", AttrValueType.eINT, (eAxis?)(obj as LinearSurfaceLoad)?.LoadDirection ?? eAxis.X);
         }
 
         public void Serialize(RigidBody obj)
@@ -1069,7 +1067,7 @@ namespace NorroRex.Serialization
         {
             if (IsRedundancyInBufferedObjects(obj)) return;
 
-            this.SerializeBase(obj, (int)ObjectType.LOADCOMBITEM);
+            this.SerializeBase(obj, (int)ObjectType.LOADCOMB_ITEM);
             this.serializer.SerializeAttr("LOADCOMBITEM_LoadCaseID", AttrValueType.eGUID, obj.LoadCase);
             this.serializer.SerializeAttr("LOADCOMBITEM_LoadCombID", AttrValueType.eGUID, obj.LoadCombination);
             this.serializer.SerializeAttr("LOADCOMBITEM_Modifier", AttrValueType.eDOUBLE, obj.Modifier, Unit.noUnit);
@@ -1126,7 +1124,7 @@ namespace NorroRex.Serialization
         {
             if (IsRedundancyInBufferedObjects(obj)) return;
 
-            this.SerializeBase(obj, (int)ObjectType.MASSCOMBITEM);
+            this.SerializeBase(obj, (int)ObjectType.MASSCOMB_ITEM);
             this.serializer.SerializeAttr("MASSCOMBITEM_MassCaseID", AttrValueType.eGUID, obj.MassCase);
             this.serializer.SerializeAttr("MASSCOMBITEM_MassCombID", AttrValueType.eGUID, obj.MassCombination);
             this.serializer.SerializeAttr("MASSCOMBITEM_Modifier", AttrValueType.eFLOAT, obj.Modifier, Unit.noUnit);
@@ -1174,7 +1172,7 @@ namespace NorroRex.Serialization
         {
             if (IsRedundancyInBufferedObjects(obj)) return;
 
-            this.SerializeBase(obj, (int)ObjectType.Rebar);
+            this.SerializeBase(obj, (int)ObjectType.REBAR);
 
             this.serializer.SerializeAttr("REBAR_Name", AttrValueType.eSTRING, obj.Name);
             this.serializer.SerializeAttr("REBAR_Elasticity", AttrValueType.eDOUBLE, obj.Elasticity, Unit.noUnit);
@@ -1190,7 +1188,7 @@ namespace NorroRex.Serialization
         {
             if (IsRedundancyInBufferedObjects(obj)) return;
 
-            this.SerializeBase(obj, (int)ObjectType.Concrete);
+            this.SerializeBase(obj, (int)ObjectType.CONCRETE);
             this.serializer.SerializeAttr("CONCRETE_Name", AttrValueType.eSTRING, obj.Name);
             this.serializer.SerializeAttr("CONCRETE_Elasticity", AttrValueType.eDOUBLE, obj.Elasticity, Unit.noUnit);
             this.serializer.SerializeAttr("CONCRETE_Fck", AttrValueType.eDOUBLE, obj.Fck, Unit.noUnit);

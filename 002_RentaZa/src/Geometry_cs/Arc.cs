@@ -595,7 +595,7 @@ namespace NorroRex.ModelObjects.Geometry
             if (cSCoordinateSystem == null)
             {
                 cSCoordinateSystem = new CoordinateSystem();
-                cSCoordinateSystem.SetOwnerGuid(ownerGuid, recurseThroughModelObjectAttrbiutes: false);
+                cSCoordinateSystem.SetOwnerGuid(ownerGuid, recursive: false);
             }
 
             plane = new Plane(origo.Value, cSCoordinateSystem.Value.X, cSCoordinateSystem.Value.Y);

@@ -1,13 +1,9 @@
 using NorroRex.Constants;
 using NorroRex.MathObjects;
-using NorroRex.MathObjects.Algebra.LinearAlgebra;
-using NorroRex.MathObjects.LocalCoordinateSystem;
 using NorroRex.ModelObjects.General;
-using NorroRex.ModelObjects.General.Name;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Sections;
 using NorroRex.Serialization;
-using NorroRex.Serialization.Proxy_ModelObjects;
 using RentaZa.Serialization.SerializationAtrributes;
 using System;
 using System.Collections.Generic;

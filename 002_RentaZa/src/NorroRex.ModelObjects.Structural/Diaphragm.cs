@@ -1,8 +1,6 @@
-using NorroRex.Serialization.Proxy_ModelObjects;
 using NorroRex.ModelObjects.Load;
 using System;
 using NorroRex.ModelObjects.General;
-using NorroRex.ModelObjects.General.Name;
 using NorroRex.Serialization;
 using RentaZa.Serialization.SerializationAtrributes;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorroRex.Constants;
-using NorroRex.Equipment;
-using NorroRex.Equipment.Integration.Light;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Material;

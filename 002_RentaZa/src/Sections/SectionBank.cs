@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using NorroRex.Connection;
 using NorroRex.Constants;
-using NorroRex.ErrorLogging;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Material;
-using NorroRex.ModelObjects.Steel;
 
 namespace NorroRex.ModelObjects.Sections
 {

@@ -5,26 +5,16 @@
     using NorroRex.ModelObjects.Geometry;
     using NorroRex.ModelObjects.Load;
     using NorroRex.ModelObjects.Material;
-    using NorroRex.ModelObjects.Natures;
-    using NorroRex.ModelObjects.Nonlin;
     using NorroRex.ModelObjects.Sections;
-    using NorroRex.ModelObjects.Solution;
     using NorroRex.ModelObjects.Structural;
-    using NorroRex.ModelObjects.Structural.CurveProps;
-    using NorroRex.ModelObjects.Table;
     using RentaZa.Serialization.Diff.DynamicDesc;
     using System.IO.Compression;
     using System.Reflection;
-    using NorroRex.ModelObjects.Recipes;
     using RentaZa.Serialization.Desc;
     using NorroRex.Serialization.CSDBDeserialization;
     using RentaZa.Serialization.Errors;
-    using RentaZa.Util.Remote;
-    using NorroRex.ModelObjects.Trash;
     using NorroRex.ModelObjects;
     using RentaZa.Util.Other;
-    using NorroRex.Script.Classes;
-    using RentaZa.Util.Control;
 
     namespace NorroRex.Serialization
     {

@@ -14,7 +14,7 @@ namespace NorroRex.MathObjects
         /// <param name="x">The x.</param>
         /// <param name="y">The y.</param>
         /// <param name="z">The z.</param>
-        public Vector3D(double x, double y, double z)
+        public Vector3D(double x, double y, double z = 0)
         {
             X = x;
             Y = y;
@@ -74,6 +74,14 @@ namespace NorroRex.MathObjects
         public static Vector3D operator -(Vector3D one, Vector3D two)
         {
             return new Vector3D(one.X - two.X, one.Y - two.Y, one.Z - two.Z);
+        }
+
+        /// <summary>
+        /// The opposite vector.
+        /// </summary>
+        public static Vector3D operator -(Vector3D v)
+        {
+            return new Vector3D(-v.X, -v.Y, -v.Z);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace NorroRex.ModelObjects.Load
 
         public override bool IsValid()
         {
-            return MassGroupType != MassGroupType.eMGTtUnknown && Enum.IsDefined(typeof(MassGroupType), MassGroupType);
+            return MassGroupType != MassGroupType.LGType_Invalid && Enum.IsDefined(typeof(MassGroupType), MassGroupType);
         }
 
         public override void Serialize(ISerializer serializer)
@@ -45,7 +45,7 @@ namespace NorroRex.ModelObjects.Load
 
             public string Name { get; set; }
 
-            protected override bool IsSetDerived => MassGroupType != MassGroupType.eMGTtUnknown && Name != null;
+            protected override bool IsSetDerived => MassGroupType != MassGroupType.LGType_Invalid && Name != null;
 
             protected override MassGroup DeserializeDerived()
             {

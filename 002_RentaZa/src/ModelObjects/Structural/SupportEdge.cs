@@ -1,8 +1,6 @@
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.Constants;
-using NorroRex.ModelObjects.Attribute;
-using NorroRex.ModelObjects.Behaviour;
 using NorroRex.Serialization;
 using RentaZa.Serialization.SerializationAtrributes;
 using NorroRex.MathObjects;

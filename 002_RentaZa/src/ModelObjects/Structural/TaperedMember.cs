@@ -1,8 +1,6 @@
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.Constants;
-using NorroRex.ModelObjects.Attribute;
-using NorroRex.ModelObjects.Behaviour;
 using NorroRex.Serialization;
 using RentaZa.Serialization.SerializationAtrributes;
 using NorroRex.MathObjects;
@@ -10,7 +8,6 @@ using System;
 using System.Linq;
 using RentaZa.Serialization.Desc;
 using NorroRex.ModelObjects.Sections;
-using NorroRex.ModelObjects.Exception;
 
 namespace NorroRex.ModelObjects.Structural
 {
@@ -236,7 +233,6 @@ namespace NorroRex.ModelObjects.Structural
                 case SectionMacroCode.eRHS_21:
                 case SectionMacroCode.eWeldedIorH_101:
                     return true;
-                case SectionMacroCode.eLongAngle_102:
                 default:
                     return false;
             }

@@ -218,6 +218,29 @@ namespace NorroRex.Serialization
             }
         }
 
+        /// <summary>
+        /// GetEnum for an enum type known only at run time (the reflective deserializer).
+        /// </summary>
+        public Enum GetEnum(DynamicAttrDesc attr, Type enumType, IErrorHandler errorHandler)
+        {
+            var getEnum = typeof(CSDBBinaryReader).GetMethod(nameof(GetEnum), 1, new[] { typeof(DynamicAttrDesc), typeof(IErrorHandler), typeof(Enum) });
+            try
+            {
+                return (Enum)getEnum.MakeGenericMethod(enumType).Invoke(this, new object[] { attr, errorHandler, null });
+            }
+            catch (System.Reflection.TargetInvocationException e) when (e.InnerException != null)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        public void GetEnumList(DynamicAttrDesc attr, Type enumType, Action<Enum> add, IErrorHandler errorHandler)
+        {
+            int count = Reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+                add(GetEnum(attr.GetSingleItemVersion(), enumType, errorHandler));
+        }
+
         private void FillEnumValues(DynamicAttrDesc attr, Dictionary<int, Enum> valuesDictionary)
         {
             switch (attr.AttributeName)

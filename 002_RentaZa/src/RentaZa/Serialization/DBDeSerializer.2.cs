@@ -18,7 +18,6 @@ using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Load;
 using NorroRex.Serialization.CSDBDeserialization;
-using NorroRex.Serialization.CSDBSerialization;
 using NorroRex.Serialization.Diff;
 
 using Polygon = NorroRex.ModelObjects.Geometry.Polygon;
@@ -180,38 +179,33 @@ namespace NorroRex.Serialization {
                         (o, reader, schema, errorHandler) => {
                             switch (deserializerMethodName) {
                                 case "GetInt32":
-                                    reader.GetObjectList<int>(
+                                    reader.GetInt32List(
                                             schema,
-                                            element => { collectionAdder(o, element); },
-                                            errorHandler
+                                            element => { collectionAdder(o, element); }
                                         );
                                     break;
                                 case "GetFloat":
-                                    reader.GetObjectList<float>(
+                                    reader.GetFloatList(
                                             schema,
-                                            element => { collectionAdder(o, element); },
-                                            errorHandler
+                                            element => { collectionAdder(o, element); }
                                         );
                                     break;
                                 case "GetDouble":
-                                    reader.GetObjectList<double>(
+                                    reader.GetDoubleList(
                                             schema,
-                                            element => { collectionAdder(o, element); },
-                                            errorHandler
+                                            element => { collectionAdder(o, element); }
                                         );
                                     break;
                                 case "GetGuid":
-                                    reader.GetObjectList<Guid>(
+                                    reader.GetGuidList(
                                             schema,
-                                            element => { collectionAdder(o, element); },
-                                            errorHandler
+                                            element => { collectionAdder(o, element); }
                                         );
                                     break;
                                 case "GetString":
-                                    reader.GetObjectList<string>(
+                                    reader.GetStringList(
                                             schema,
-                                            element => { collectionAdder(o, element); },
-                                            errorHandler
+                                            element => { collectionAdder(o, element); }
                                         );
                                     break;
                                 case "GetObject":
@@ -222,8 +216,9 @@ namespace NorroRex.Serialization {
                                         );
                                     break;
                                 default:
-                                    reader.GetObjectList<Enum>(
+                                    reader.GetEnumList(
                                             schema,
+                                            collectionElementType,
                                             CreateAdder<Enum>(
                                                    collectionAdder,
                                                    o

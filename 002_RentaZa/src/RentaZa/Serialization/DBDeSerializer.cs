@@ -1,9 +1,7 @@
 using RentaZa.Serialization;
 using RentaZa.Serialization.Diff.DynamicDesc;
 using RentaZa.Serialization.Desc;
-using RentaZa.Serialization.PropConversion;
 using RentaZa.Serialization.SerializationAtrributes;
-using RentaZa.Serialization.Util;
 using NorroRex;
 using NorroRex.ModelObjects;
 using NorroRex.ModelObjects.General;

@@ -1,5 +1,4 @@
 using NorroRex.Constants;
-using NorroRex.ModelObjects.Diagram;
 using NorroRex.ModelObjects.General.Portions;
 using NorroRex.ModelObjects.Load;
 using NorroRex.ModelObjects.Load.Wind;
@@ -88,7 +87,7 @@ namespace NorroRex.Util
         }
 
 
-        public static string ToStringWithRemap(Enum value)
+        public static string ToStringWithRemap(this Enum value)
         {
             Type enumType = value.GetType();
             if (FromAPIToNative.TryGetValue(enumType, out var enumDictionary) && enumDictionary.TryGetValue(value, out string str))

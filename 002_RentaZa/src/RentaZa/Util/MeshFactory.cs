@@ -1,6 +1,5 @@
 using NorroRex.MathObjects;
 using NorroRex.ModelObjects.Structural;
-using NorroRex.Util.Clipper.Tscld;
 using System.Collections.Generic;
 
 namespace NorroRex.Util

@@ -14,12 +14,12 @@ namespace NorroRex.MathObjects
             return b == 0 || Math.Abs((a - b) / b) <= tolerance;
         }
 
-        public static bool EqualsWithTolerance(Vector3D a, Vector3D b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this Vector3D a, Vector3D b, double tolerance = 0.0001)
         {
             return Math.Abs((a - b).Length) <= tolerance;
         }
 
-        public static bool EqualsWithTolerance(Plane a, Plane b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this Plane a, Plane b, double tolerance = 0.0001)
         {
             if (Math.Abs((a.O - b.O).Length) <= tolerance)
             {
@@ -61,12 +61,12 @@ namespace NorroRex.MathObjects
             return false;
         }
 
-        public static bool EqualsWithTolerance(Point3D a, Point3D b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this Point3D a, Point3D b, double tolerance = 0.0001)
         {
             return Math.Abs((a - b).Length) <= tolerance;
         }
 
-        public static bool EqualsWithTolerance(double a, double b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this double a, double b, double tolerance = 0.0001)
         {
             if (a.Equals(b))
                 return true;
@@ -100,7 +100,7 @@ namespace NorroRex.MathObjects
             return angleDeg;
         }
 
-        public static double NormaliseAngleRad(double angleRad)
+        public static double NormaliseAngleRad(this double angleRad)
         {
             if (angleRad < 0)
                 return angleRad % (2 * Math.PI) + (2 * Math.PI);
@@ -109,14 +109,19 @@ namespace NorroRex.MathObjects
             return angleRad;
         }
 
-        public static double RadToDeg(double rad)
+        public static double RadToDeg(this double rad)
         {
             return rad / (2 * Math.PI) * 360;
         }
 
-        public static double DegToRad(double deg)
+        public static double DegToRad(this double deg)
         {
             return (deg / 360) * (2 * Math.PI);
+        }
+
+        public static bool IsNaN(this double value)
+        {
+            return double.IsNaN(value);
         }
 
         public static int ShiftAndWrap(int value, int positions)

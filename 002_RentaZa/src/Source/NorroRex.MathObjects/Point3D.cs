@@ -16,7 +16,7 @@ namespace NorroRex.MathObjects
             return new Point3D(v.X, v.Y, v.Z);
         }
 
-        public Point3D(double x, double y, double z)
+        public Point3D(double x, double y, double z = 0)
         {
             value = new Vector3D(x, y, z);
         }

@@ -6,7 +6,7 @@ namespace NorroRex.ModelObjects.Sections
     public sealed class WeldedSlantedIH : SectionMacro
     {
         public WeldedSlantedIH(float B1 = 414.0f, float Tf1 = 30.0f, float H = 397.0f, float Tw = 15.0f, float B2 = 296.0f, float Tf2 = 30.0f, float A = 73.0f, float B12 = 144.0f)
-           : base(SectionMacroCode.eWeldedIorH_Slant_118, data: new float[8], debugValue: 0)
+           : base(SectionMacroCode.eWeldedIorH_Slant_118, new float[8])
         {
             SlantedWidth = B1;
             SlantedThickness = Tf1;

@@ -6,7 +6,7 @@ namespace NorroRex.ModelObjects.Sections
     public sealed class WeldedT : SectionMacro
     {
         public WeldedT(float B = 100.0f, float Tf = 10.0f, float H = 200.0f, float Tw = 6.0f)
-           : base(SectionMacroCode.eWeldedT_115, data: new float[4], debugValue: 0)
+           : base(SectionMacroCode.eWeldedT_115, new float[4])
         {
             Width = B;
             FlangeThickness = Tf;

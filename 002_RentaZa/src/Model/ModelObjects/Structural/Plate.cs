@@ -9,7 +9,6 @@ namespace NorroRex.ModelObjects.Structural
     using NorroRex.ModelObjects.Material;
     using NorroRex.Serialization;
     using RentaZa.Serialization.SerializationAtrributes;
-    using NorroRex.Controllers.Misc;
     using MathObjects;
 
     [CustomSerializedName("STRUCTURAL_PLATE")]

@@ -3,7 +3,6 @@ namespace NorroRex.ModelObjects.Structural
     using System;
 
     using NorroRex.Constants;
-    using NorroRex.Controllers.Misc;
     using NorroRex.ModelObjects.General;
     using NorroRex.Serialization;
     using RentaZa.Serialization.SerializationAtrributes;

@@ -3,12 +3,10 @@ namespace NorroRex.ModelObjects.Structural
     using System;
 
     using NorroRex.Constants;
-    using NorroRex.Controllers.Misc;
     using NorroRex.ModelObjects.General;
     using NorroRex.MathObjects;
     using NorroRex.ModelObjects.Geometry;
     using NorroRex.ModelObjects.Structural;
-    using NorroRex.ModelObjects.Loading;
     using NorroRex.Serialization;
 
     public class Support : ReleaseBase

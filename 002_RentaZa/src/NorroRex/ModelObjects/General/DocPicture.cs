@@ -1,4 +1,3 @@
-using NorroRex.Serialization.CSDBSerialization;
 
 namespace NorroRex.ModelObjects.General
 {

@@ -1,9 +1,6 @@
-using NorroRex.Serialization.CSDBSerialization;
 using System;
 using NorroRex.ModelObjects.Load;
 using NorroRex.ModelObjects.General.Portions;
-using NorroRex.ModelObjects.Analysis;
-using NorroRex.ModelObjects.Codify;
 using RentaZa.Serialization.SerializationAtrributes;
 
 namespace NorroRex.ModelObjects.General

@@ -1,5 +1,4 @@
 using NorroRex.Serialization;
-using NorroRex.Serialization.CSDBSerialization;
 using System;
 using System.Collections.Generic;
 

@@ -1,16 +1,11 @@
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Structural;
-using NorroRex.Serialization._2_4_1_10_11.Deserializers.Structural;
 using NorroRex.Serialization.CSDBDeserialization;
 using NorroRex.Serialization.Diff;
-using RentaZa.Attributes;
-using RentaZa.Serialization.Constants;
 using RentaZa.Serialization.Desc;
 using RentaZa.Serialization.Diff.DiffProxy;
 using RentaZa.Serialization.Diff.DynamicDesc;
-using RentaZa.Serialization.Diff.DynamicMeta;
 using RentaZa.Serialization.Errors;
-using CSSerializers.CSDiffDeserializeFunctions._2_2_4;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;

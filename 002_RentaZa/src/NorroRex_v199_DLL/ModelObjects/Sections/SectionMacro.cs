@@ -197,7 +197,7 @@ namespace NorroRex.ModelObjects.Sections
             {
                 get
                 {
-                    return SectionMacroData?.Count() > 0 && Section != null && SecMacroCode != SectionMacroCode.eNone;
+                    return SectionMacroData?.Count() > 0 && Section != null && SecMacroCode != SectionMacroCode.Unset;
                 }
             }
 

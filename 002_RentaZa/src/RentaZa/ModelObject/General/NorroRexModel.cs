@@ -1,4 +1,3 @@
-using RentaZa.ExtensionMethods;
 using System;
 using System.Collections;
 using System.Collections.Generic;

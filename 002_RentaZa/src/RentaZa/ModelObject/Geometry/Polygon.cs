@@ -1,7 +1,6 @@
 using NorroRex.MathObjects;
 using NorroRex.ModelObjects.General;
 using NorroRex.Serialization;
-using RentaZa.ExtensionMethods;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -255,12 +254,12 @@ namespace NorroRex.ModelObjects.Geometry
                 Vector3D origin = new Vector3D(0, 0, 0);
                 foreach (IEdge edge in Edges)
                 {
-                    origin += edge.StartNode.Value;
+                    origin += (Vector3D)edge.StartNode.Value;
                 }
                 origin /= Edges.Count();
 
                 //construct the local coords from the polygon
-                targetPlane = new Plane(origin, edgeVecStartEnd, yEdge);
+                targetPlane = new Plane((Point3D)origin, edgeVecStartEnd, yEdge);
             }
 
             ValueChanged -= HandleValueChange;

@@ -1,7 +1,6 @@
 using NorroRex.Constants;
 using NorroRex.ModelObjects.General;
 using NorroRex.Serialization;
-using RentaZa.Registry;
 using RentaZa.Serialization.SerializationAtrributes;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;

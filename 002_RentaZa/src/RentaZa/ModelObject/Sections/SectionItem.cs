@@ -2,9 +2,7 @@ using System;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Material;
-using NorroRex.Registry;
 using NorroRex.Serialization;
-using RentaZa.Registry;
 using RentaZa.Serialization.SerializationAtrributes;
 
 namespace NorroRex.ModelObjects.Sections

@@ -5,8 +5,6 @@ using System.Linq.Expressions;
 using System.Reflection;
 using NorroRex.ModelObjects.General;
 using NorroRex.Serialization;
-using RentaZa.Registration;
-using RentaZa.Registry;
 using RentaZa.Serialization.SerializationAtrributes;
 using RentaZa.Util.Other;
 

@@ -33,7 +33,7 @@ namespace NorroRex.ModelObjects.Load
         public string Name { get; set; } = "";
         
         [CustomSerializedName("PRETENSION_Force")]
-        [CustomSerializedUnit(Desc.Unit.kN)]
+        [CustomSerializedUnit(RentaZa.Serialization.Desc.Unit.kN)]
         public float Force { get; set; }
 
 

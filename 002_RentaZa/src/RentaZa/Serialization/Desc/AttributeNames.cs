@@ -902,6 +902,7 @@ namespace RentaZa.Serialization.Desc
         Des_Steel_R_Stab,
         Des_Steel_R_StableL,
         Des_Steel_SignSLForm,
-        Des_Steel_R_OSRM
+        Des_Steel_R_OSRM,
+        INSTANCE_GUID
     }
 }

@@ -6,7 +6,6 @@ namespace NorroRex.Serialization
     using NorroRex.ModelObjects.Result;
     using NorroRex.ModelObjects.Structural;
     using NorroRex.Serialization.CSDBDeserialization;
-    using NorroRex.Serialization.CSDBDescription;
     using RentaZa.Serialization.Desc;
     using RentaZa.Serialization.Diff.DynamicDesc;
     using RentaZa.Serialization.Errors;

@@ -2,15 +2,10 @@ using NorroRex.Constants;
 using NorroRex.MathObjects;
 using NorroRex.ModelObjects;
 using NorroRex.ModelObjects.Calculation.Analysis;
-using NorroRex.ModelObjects.Calculation.Analysis.NonLinear;
-using NorroRex.ModelObjects.Calculation.Analysis.NonLinear.IterationMethod;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Load;
-using NorroRex.ModelObjects.Load.LoadGroupData;
-using NorroRex.ModelObjects.Multimaterial;
 using NorroRex.ModelObjects.Sections;
-using NorroRex.ModelObjects.Steel;
 using NorroRex.ModelObjects.Structural;
 using NorroRex.Serialization.CSDBDeserialization;
 using RentaZa.Serialization;
@@ -65,9 +60,9 @@ namespace NorroRex.Serialization
                         int linkTypeInt = reader.GetInt32(attrDesc);
                         tmpLink.LinkType =
                             linkTypeInt == 0
-                            ? eLinkType.MLT_Rigid
+                            ? eLinkType.Point
                             : linkTypeInt == 1
-                                ? eLinkType.MLT_Semirigid
+                                ? eLinkType.Line
                                 : (eLinkType)linkTypeInt;
                         break;
                     case AttributeName.LINK_Rotation:
@@ -227,9 +222,9 @@ namespace NorroRex.Serialization
         /// <summary>
         /// Deserializes a LoadGroup object from file
         /// </summary>
-        private static LoadGroup DeserializeLoadGroup(CSDBDeserialization.ICSDBReader reader, ObjDesc schema, BasicErrorHandler errorHandler)
+        private static LoadGroupData.LoadGroup DeserializeLoadGroup(CSDBDeserialization.ICSDBReader reader, ObjDesc schema, BasicErrorHandler errorHandler)
         {
-            LoadGroup.DeserializationProxy tmp = new LoadGroup.DeserializationProxy();
+            LoadGroupData.DeserializationProxy tmp = new LoadGroupData.DeserializationProxy();
             SpecificErrorHandler catcher = new SpecificErrorHandler(tmp, schema, errorHandler);
 
 
@@ -306,7 +301,7 @@ namespace NorroRex.Serialization
                         tmp.Name = reader.GetString(attrDesc);
                         break;
                     case AttributeName.LOADCASE_LoadGroupID:
-                        tmp.LoadGroup = reader.GetObject<LoadGroup>(attrDesc, catcher);
+                        tmp.LoadGroup = reader.GetObject<LoadGroupData.LoadGroup>(attrDesc, catcher);
                         break;
                     case AttributeName.LOADCASE_AnalysisResultsID:
                         tmp.ResultSettings = reader.GetObject<ResultSettings>(attrDesc, catcher);

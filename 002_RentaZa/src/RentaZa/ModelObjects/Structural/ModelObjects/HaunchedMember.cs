@@ -5,6 +5,7 @@ using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.Serialization;
 using RentaZa.Serialization;
+using SerializationAtrributes = RentaZa.Serialization.SerializationAtrributes;
 
 namespace NorroRex.ModelObjects.Structural
 {

@@ -19,7 +19,7 @@ public class ObjDiff
         Diffs = diffs;
     }
 
-    public static ObjDiff Diff(ObjProxy a, ObjProxy b, DiffRules rules)
+    public static ObjDiff Diff(ObjProxy a, ObjProxy b, Rules.DiffRules rules)
     {
         var diffs = rules.RulesBy_A_ObjType[a.Desc.ObjType].Diff(a, b);
 

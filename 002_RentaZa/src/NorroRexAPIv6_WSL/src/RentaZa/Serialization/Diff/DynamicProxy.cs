@@ -5,7 +5,6 @@ using RentaZa.Serialization;
 using RentaZa.Serialization.Diff.DynamicDesc;
 using RentaZa.Serialization.Diff.DiffProxy;
 using RentaZa.Serialization.Desc;
-using RentaZa.Serialization.Impls;
 
 namespace NorroRex.Serialization
 {

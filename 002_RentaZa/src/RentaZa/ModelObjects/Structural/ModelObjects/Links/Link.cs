@@ -84,7 +84,7 @@ namespace NorroRex.ModelObjects.Structural
             public string Name { get; set; } = "";
             public virtual eLinkType LinkType { get; set; }
             public NorroRex.ModelObjects.Structural.Release Release { get; set; }
-            public UnitRatio InterfacePosition { get; set; } = 0;
+            public UnitRatio InterfacePosition { get; set; } = (UnitRatio)0;
 
             public double RotationRad { get; set; }
             public double RotationDeg // rotation in degrees

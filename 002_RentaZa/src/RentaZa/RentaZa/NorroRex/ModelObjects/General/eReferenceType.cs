@@ -6,5 +6,9 @@ namespace NorroRex.ModelObjects.General {
         eNotSet = 0,
         eOwn = 5,
         eOwnedBy = 8,
+        /// <summary>
+        /// Any reference type: a query value, never stored in a reference.
+        /// </summary>
+        eAll = 9,
     }
 }

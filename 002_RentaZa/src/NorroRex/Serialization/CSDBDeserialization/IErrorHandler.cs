@@ -1,24 +1,24 @@
 using NorroRex.ModelObjects;
-using NorroRex.Serialization.Diff;
+using RentaZa.Serialization.Diff.DynamicDesc;
 using System;
 using System.Collections.Generic;
 
-namespace NorroRex.Serialization
+namespace NorroRex.Serialization.CSDBDeserialization
 {
     public interface IErrorHandler
     {
         void RefObjNotFound<T>(DynamicAttrDesc attrDesc, Guid referencedGuid);
         void RefObjIncorrectType<T>(DynamicAttrDesc attrDesc, Type actual, Guid referencedGuid);
-        void NoCorrespoindingEnumFound<T>(DynamicAttrDesc attrDesc, string enumValueStr);
+        void NoCorrespondingEnumFound<T>(DynamicAttrDesc attrDesc, string enumValueStr);
         void NoEnumValueDefinitionInSchema<T>(DynamicAttrDesc attrDesc, int enumValue);
-        T TryDeserializing<T>(IDeserializationProxy proxy, Func<T> deserializerFunc) where T : class, ICSModelObject;
+        T TryDeserializing<T>(IDeserializationProxy proxy, Func<T> deserializerFunc) where T : class, IModelObject;
     }
 
     public interface IError
     {
-        IDeserializationProxy Obj { get; }
+        IOwnedInstance Obj { get; }
         string Message { get; }
-        ObjDesc ObjDesc { get; }
+        DynamicObjDesc ObjDesc { get; }
     }
 
     public interface IErrorLog

@@ -1,0 +1,4 @@
+namespace NorroRex.ModelObjects {
+    public interface IOwnedInstance : IInstanceObject, IOwnedObject {
+    }
+}

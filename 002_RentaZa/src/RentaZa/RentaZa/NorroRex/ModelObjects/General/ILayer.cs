@@ -1,0 +1,4 @@
+namespace NorroRex.ModelObjects.General {
+    public interface ILayer : IModelObject {
+    }
+}

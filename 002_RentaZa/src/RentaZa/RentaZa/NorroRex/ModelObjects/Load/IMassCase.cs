@@ -1,0 +1,4 @@
+namespace NorroRex.ModelObjects.Load {
+    public interface IMassCase : IModelObject {
+    }
+}

@@ -1,0 +1,4 @@
+namespace NorroRex.ModelObjects.Material {
+    public interface IMaterial : IModelObject {
+    }
+}

@@ -27,13 +27,14 @@ namespace NorroRex.Serialization {
         public static Func<ICSDBReader, DynamicObjDesc, BasicErrorHandler, ModelObject> BuildDynamicDeserializerMethod(Type targetType) {
             var propertyInfos = targetType
                                 .GetMembers().Where(info => info.MemberType == MemberTypes.Property)
-                                .Cast<PropertyInfo>();
+                                .Cast<PropertyInfo>()
+                                .Where(prop => !IsListProperty(prop))
+                                .GroupBy(prop => prop.Name).Select(hiding => hiding.First());
             var listPropertyInfos = targetType
                                     .GetMembers().Where(info =>
                                                             info.MemberType == MemberTypes.Property &&
                                                             info is PropertyInfo listProp &&
-                                                            listProp.PropertyType.IsGenericType &&
-                                                            listProp.PropertyType.GetGenericTypeDefinition() == typeof(List<>)
+                                                            IsListProperty(listProp)
                     ).Cast<PropertyInfo>();
 
             string targetTypeName = targetType.Name;
@@ -232,6 +233,11 @@ namespace NorroRex.Serialization {
             }
             return (reader, schema, errorHandler) =>
                            DeserializeBasedOnReflection(reader, schema, errorHandler, deserializers, targetType);
+        }
+
+        private static bool IsListProperty(PropertyInfo prop) {
+            return prop.PropertyType.IsGenericType
+                && (prop.PropertyType.GetGenericTypeDefinition() == typeof(List<>) || prop.PropertyType.GetGenericTypeDefinition() == typeof(IList<>));
         }
 
         private static Action<T> CreateAdder<T>(Action<object, object> collectionAdder, object targetObj) where T: Enum {

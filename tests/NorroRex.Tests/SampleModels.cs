@@ -8,6 +8,8 @@ using NorroRex.ModelObjects.Sections;
 using NorroRex.ModelObjects.Structural;
 using NorroRex.Serialization.CSDBDeserialization;
 using NorroRex.Serialization.Diff;
+using RentaZa.Serialization.Desc;
+using RentaZa.Serialization.Diff.DiffRules;
 using RentaZa.Serialization.Errors;
 using System;
 using System.Collections.Generic;
@@ -65,7 +67,10 @@ namespace NorroRex.Tests
             var file = Save(model);
             var loaded = Load(file, out var errors);
             Assert.Empty(errors.Errors);
-            var diff = new ElroFenDiff(new MemoryStream(file), new MemoryStream(Save(loaded)));
+            var basis = new DiffBasis(new MemoryStream(file), new MemoryStream(Save(loaded)));
+            var rules = DiffBasis.GeneralRule(basis.ASchema, o => true, a => a.AttrValueType == AttrValueType.eDOUBLE,
+                DefaultRules.NumberEqualsWithTolerance, 1e-9);
+            var diff = new ElroFenDiff(basis, rules);
             Assert.Empty(diff.OnlyInA);
             // Loads read by reflection copy their coordinate system's value into the one they own, under a new GUID.
             Assert.All(diff.OnlyInB.Values, extra => Assert.Equal("MATRIX", extra.Desc.ObjType));

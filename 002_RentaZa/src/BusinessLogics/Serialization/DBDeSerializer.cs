@@ -210,7 +210,7 @@
                             break;
 
                         default:
-                            DeserializeCommonAttribs(reader, proxy, attr);
+                            DeserializeLayeredCommonAttribs(reader, proxy, attr, descErrorHandler);
                             break;
                     }
                 }

@@ -79,7 +79,7 @@ namespace NorroRex.ModelObjects.Structural
             serializer.Serialize(this);
         }
 
-        public class DeserializationProxy : CSModelObjectProxy<RigidBody>
+        public class DeserializationProxy : CSModelObjectLayeredProxy<RigidBody>
         {
             public string Name { get; set; } = "";
 
@@ -90,7 +90,7 @@ namespace NorroRex.ModelObjects.Structural
                 get { return this.Items.Count != 0; }
             }
 
-            protected override RigidBody DeserializeDerived()
+            protected override RigidBody DeserializeLayeredDerived()
             {
                 return new RigidBody(this.Items, this.InstanceGuid, this.OwnerGuid, this.Name);
             }

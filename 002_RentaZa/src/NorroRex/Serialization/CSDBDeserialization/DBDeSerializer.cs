@@ -78,11 +78,6 @@ namespace NorroRex.Serialization
                             dlg = (Func<ICSDBReader, ObjDesc, BasicErrorHandler, ModelObject>)DeserializeLayer;
                         }
                         break;
-                    case ObjectType.GLOBAL:
-                        {
-                            dlg = (Func<ICSDBReader, ObjDesc, BasicErrorHandler, ModelObject>)DeserializeGlobalSettingsObj;
-                        }
-                        break;
                     case ObjectType.DOC_PICTURE:
                         {
                             dlg = (Func<ICSDBReader, ObjDesc, BasicErrorHandler, ModelObject>)DeserializeDocPicture;

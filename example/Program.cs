@@ -24,8 +24,13 @@ namespace Example
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("usage: Example <model.elrofen>");
+                Console.Error.WriteLine("usage: Example <model.elrofen> | --pipe");
                 return 2;
+            }
+            if (args[0] == "--pipe")
+            {
+                PipeDemo.Run(BuildModel());
+                return 0;
             }
             var model = BuildModel();
             ConnectionHandler.Save(model, args[0]);
@@ -35,6 +40,7 @@ namespace Example
                 Console.WriteLine($"  {type.Key.Name}: {type.Value.Count}");
             foreach (var error in errors.Errors)
                 Console.WriteLine("  " + error);
+            Compare.Run(args[0]);
             return 0;
         }
 
@@ -46,8 +52,7 @@ namespace Example
             var c = new Node(6000, 4000, 0);
             var d = new Node(0, 4000, 0);
             var beamLine = new Line(a.Value, b.Value);
-            var section = new Section.DeserializationProxy { InstanceGuid = Guid.NewGuid(), Name = "IPE 200", SecType = SectionType.Steel_Standard, Material = steel }
-                .Deserialize(new RentaZa.Serialization.Errors.SpecificErrorHandler(null, null, new RentaZa.Serialization.Errors.BasicErrorHandler()));
+            var section = SectionDemo.BuildBeamSection(steel, out string problems);
             var beam = new Beam(beamLine, section, Release.GetDefault(), Release.GetDefault(), "B1");
             var polygon = new Polygon(new IEdge[] { new Line(a.Value, b.Value), new Line(b.Value, c.Value), new Line(c.Value, d.Value), new Line(d.Value, a.Value) });
             var plate = new Plate(polygon, steel, 10, 500, "P1");

@@ -39,6 +39,12 @@ namespace NorroRex.Connection
             toNorroRexPipe = new NamedPipeClientStream(".", "toNorroRexPipe", PipeDirection.InOut, PipeOptions.None);
             toNorroRexPipe.Connect((int)timeout.TotalMilliseconds);
         }
+        // PipeStream.WaitForPipeDrain is supported on Windows only.
+        static void WaitForPipeDrain()
+        {
+            if (OperatingSystem.IsWindows())
+                toNorroRexPipe.WaitForPipeDrain();
+        }
 
         /// <summary>
         /// Retrieves all objects of a specified types from the actual loaded NorroRex model.
@@ -151,7 +157,7 @@ namespace NorroRex.Connection
 
                     sw.Write(IPCCommands.ReadModelData);
                     sw.Flush();
-                    foreach (var obj in model.AsList)
+                    foreach (var obj in model.AsList.OrderBy(o => !(o is ILayer))) // a layer, such as a section, before the objects on it
                     {
                         if (obj != null && obj.IsValid())
                             obj?.Serialize(dbWriter);
@@ -162,7 +168,7 @@ namespace NorroRex.Connection
                     dbWriter.WriteBinaryData(toNorroRexPipe, true);
 
                     sw.Write(IPCCommands.WaitForNorroRex);
-                    toNorroRexPipe.WaitForPipeDrain();
+                    WaitForPipeDrain();
                     return bufferedObjects;
                 }
 
@@ -189,7 +195,7 @@ namespace NorroRex.Connection
                 sw.Write(IPCCommands.DeleteAll);
                 sw.Flush();
                 sw.Write(IPCCommands.WaitForNorroRex);
-                toNorroRexPipe.WaitForPipeDrain();
+                WaitForPipeDrain();
             }
         }
         /// <summary>
@@ -217,7 +223,7 @@ namespace NorroRex.Connection
                     ms.CopyTo(toNorroRexPipe);
                 }
                 sw.Write(IPCCommands.WaitForNorroRex);
-                toNorroRexPipe.WaitForPipeDrain();
+                WaitForPipeDrain();
             }
         }
         /// <summary>
@@ -260,11 +266,11 @@ namespace NorroRex.Connection
                         ms.Position = 0;
                         ms.CopyTo(toNorroRexPipe);
                     }
-                    toNorroRexPipe.WaitForPipeDrain();
+                    WaitForPipeDrain();
                     sw.Flush();
 
                     sw.Write(IPCCommands.WaitForNorroRex);
-                    toNorroRexPipe.WaitForPipeDrain();
+                    WaitForPipeDrain();
                 }
             }, timeout);
         }
@@ -286,11 +292,11 @@ namespace NorroRex.Connection
                         ms.Position = 0;
                         ms.CopyTo(toNorroRexPipe);
                     }
-                    toNorroRexPipe.WaitForPipeDrain();
+                    WaitForPipeDrain();
                     sw.Flush();
 
                     sw.Write(IPCCommands.WaitForNorroRex);
-                    toNorroRexPipe.WaitForPipeDrain();
+                    WaitForPipeDrain();
                 }
             }, timeout);
         }
@@ -344,7 +350,7 @@ namespace NorroRex.Connection
                 }
 
                 sw.Write(IPCCommands.WaitForNorroRex);
-                toNorroRexPipe.WaitForPipeDrain();
+                WaitForPipeDrain();
             }
         }
         /// <summary>
@@ -398,7 +404,7 @@ namespace NorroRex.Connection
             if (differentObjsSameGuidHandler != null)
                 dbWriter.HandleDifferentObjectsSameGuid = differentObjsSameGuidHandler;
 
-            foreach (var obj in model.AsList)
+            foreach (var obj in model.AsList.OrderBy(o => !(o is ILayer))) // a layer, such as a section, before the objects on it
             {
                 obj?.Serialize(dbWriter);
             }

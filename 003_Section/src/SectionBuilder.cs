@@ -29,7 +29,7 @@ namespace NorroRex.ModelObjects.Sections
                 deserializationProxy.Parameters = mDBSection.Parameters;
                 deserializationProxy.Material = material;
 
-                var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.Section, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+                var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECTION, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
                 var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
                 return deserializationProxy.Deserialize(handler_error);
             }
@@ -98,7 +98,7 @@ namespace NorroRex.ModelObjects.Sections
             arcProxy.OwnerGuid = Guid.Empty;  // com object does not know about the polygon
             arcProxy.Clockwise = mcsArc.Clockwise;
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.Arc, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.CIRCLEARC, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(arcProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return arcProxy.Deserialize(handler_error);
         }
@@ -128,7 +128,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.Eccentricity = EnumUtil.ConvertEnumByName<NorroRex.Constants.PlateEccentricity>(mcDPSPlateSegment.Eccentricity);
             deserializationProxy.BucklingTypes = mcDPSPlateSegment.BucklingTypes.Select(e => EnumUtil.ConvertEnumByName<NorroRex.Constants.PlateBucklingType>(e)).ToList();
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SecDraft_PlateSegment, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECDRAFT_PLATE_SEGMENT, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -144,7 +144,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.DrawingOrigo_X = mDBSecDraft_Section.DrawingOrigo_X;
             deserializationProxy.DrawingOrigo_Y = mDBSecDraft_Section.DrawingOrigo_Y;
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SecDraft_Section, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECDRAFT_SECTION, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -157,7 +157,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.Web = csSecDraftPlateSegments_ByID[mRolledNeck.GetWebID()];
             deserializationProxy.Flanges = mRolledNeck.GetFlangeIDs().Select(id => csSecDraftPlateSegments_ByID[id]).ToList();
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.RolledNeck, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECDRAFT_ROLLED_CONNECTION, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -188,7 +188,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.ThicknessToleranceType = EnumUtil.ConvertEnumByName<NorroRex.Constants.eThicknessToleranceType>(mSectionDesignParam_Steel.ThicknessToleranceType);
             deserializationProxy.NumberOf90DegreeFoldings = mSectionDesignParam_Steel.NumberOf90DegreeFoldings;
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SectionDesignParam_Steel, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECTIONDESIGNPARAM_STEEL, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -205,7 +205,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.AngleDeg = mEdgeStiffener.Angles;
             deserializationProxy.Node = mEdgeStiffener.FromA ? plateSegment.Edge.StartNode : plateSegment.Edge.EndNode;
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.RolledNeck, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECDRAFT_EDGE_STIFFENER, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -227,7 +227,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.Alpha = mStiff.AlphaDeg;
             deserializationProxy.Radius = mStiff.Radius;
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.RolledNeck, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECDRAFT_INTERMEDIATE_STIFFENER, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -249,7 +249,7 @@ namespace NorroRex.ModelObjects.Sections
             deserializationProxy.K_M = k_M;
             deserializationProxy.Type = type;
 
-            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SecDraft_DesignStiffener, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
+            var actual_desc = new RentaZa.Serialization.Desc.ObjDesc(RentaZa.Serialization.Desc.ObjectType.SECDRAFT_DESIGN_STIFFENER, new List<RentaZa.Serialization.Diff.DynamicDesc.DynamicAttrDesc>());
             var handler_error = new RentaZa.Serialization.Errors.SpecificErrorHandler(deserializationProxy, actual_desc, new RentaZa.Serialization.Errors.BasicErrorHandler());
             return deserializationProxy.Deserialize(handler_error);
         }
@@ -280,11 +280,11 @@ namespace NorroRex.ModelObjects.Sections
                 if (csPolyHoles.Count != 0)
                     throw new Exception("Polygon holes are not allowed to have further holes in them.");
                 else
-                    return new Polygon(sortableEdges, POLYGON_type.HOLE_);
+                    return new Polygon(sortableEdges, POLYGON_type.hole);
             }
         }
 
-        public static Section BuildSectionByMacro(SectionMacro sectionMacro, ISteel material, string name, eShapingMethod shapingMethod, out string problems, Section toBeModified = null, SectionType sectionType = SectionType.Macro, eThicknessToleranceType thTolerance = eThicknessToleranceType.Nominal, string origin = "API", bool createRotatedCopy = false)
+        public static Section BuildSectionByMacro(SectionMacro sectionMacro, ISteel material, string name, eShapingMethod shapingMethod, out string problems, Section toBeModified = null, SectionType sectionType = SectionType.Steel_StandardMacro, eThicknessToleranceType thTolerance = eThicknessToleranceType.ThicknessTolerance_Normal, string origin = "API", bool createRotatedCopy = false)
         {
             problems = "";
             var inputStiffeners = new List<ImStiffener>();
@@ -403,8 +403,8 @@ namespace NorroRex.ModelObjects.Sections
             float height = taperedMember.StartHeight + (taperedMember.EndHeight - taperedMember.StartHeight) * parameter;
             try
             {
-                SectionMacro sectionMacro = taperedMember.Beam?.Section?.GetBackRefHoldersWhere<SectionMacro>(eReferenceType.Section)?.FirstOrDefault();
-                SectionDesignParam_Steel designParam = taperedMember.Beam?.Section?.GetBackRefHoldersWhere<SectionDesignParam_Steel>(eReferenceType.Section)?.FirstOrDefault();
+                SectionMacro sectionMacro = taperedMember.Beam?.Section?.GetBackRefHoldersWhere<SectionMacro>(eReferenceType.eOwnedBy)?.FirstOrDefault();
+                SectionDesignParam_Steel designParam = taperedMember.Beam?.Section?.GetBackRefHoldersWhere<SectionDesignParam_Steel>(eReferenceType.eOwnedBy)?.FirstOrDefault();
                 SectionMacro modifiedMacro = null;
 
                 if (!TaperedMember.GetSectionHeight(sectionMacro, out float originalHeight))
@@ -448,7 +448,7 @@ namespace NorroRex.ModelObjects.Sections
                 {
                     case TaperingFormat.Top:
                         break;
-                    case TaperingFormat.Center:
+                    case TaperingFormat.Centric:
                         offsetY = 0d;
                         break;
                     case TaperingFormat.Bottom:
@@ -464,11 +464,11 @@ namespace NorroRex.ModelObjects.Sections
                     return false;
 
                 modifiedMacro.Section = null;
-                section = SectionByMacroBuilder.Instance.BuildSectionByMacro(modifiedMacro, steel, taperedMember.Beam.Section.Name, designParam.ShapingMethod, out string problems, null, SectionType.Macro, eThicknessToleranceType.Nominal, "API", false);
+                section = SectionByMacroBuilder.Instance.BuildSectionByMacro(modifiedMacro, steel, taperedMember.Beam.Section.Name, designParam.ShapingMethod, out string problems, null, SectionType.Steel_StandardMacro, eThicknessToleranceType.ThicknessTolerance_Normal, "API", false);
                 if (!(section?.IsValid() ?? false))
                     throw new ApplicationException("Could not create tapered section, problems reported by section builder: " + problems);
 
-                foreach (IEdge edge in section.GetBackRefHoldersWhere<SectionItem>(eReferenceType.Section).SelectMany(sectionItem => sectionItem.Polygon.Edges))
+                foreach (IEdge edge in section.GetBackRefHoldersWhere<SectionItem>(eReferenceType.eOwnedBy).SelectMany(sectionItem => sectionItem.Polygon.Edges))
                     edge.Translate(0d, offsetY, 0d);
             }
             catch (Exception)

@@ -123,8 +123,6 @@ namespace NorroRex.ManagedWrappers
             return new mcsArc(a, a, cx, cy, radius, 0d, clockwise ? -2d * Math.PI : 2d * Math.PI);
         }
 
-        internal double Radius => _radius;
-
         /// <summary>Centre.</summary>
         public csVector GetC { get; }
 
@@ -196,28 +194,21 @@ namespace NorroRex.ManagedWrappers
             return true;
         }
 
-        /// <summary>
-        /// Area integrals over the region by Green's theorem along the edges (exact for lines, Gauss-Legendre on arcs):
-        /// [0] A, [1] int x dA, [2] int y dA, [3] int x^2 dA, [4] int y^2 dA. Holes are subtracted whatever their orientation.
-        /// </summary>
-        internal double[] AreaIntegrals()
+        /// <summary>Area of the region by Green's theorem along the edges (exact for lines, Gauss-Legendre on arcs), holes subtracted whatever their orientation.</summary>
+        internal double Area()
         {
-            double[] result = LoopIntegrals();
+            double area = LoopArea();
             foreach (mcsPoly hole in _holes)
-            {
-                double[] h = hole.LoopIntegrals();
-                for (int k = 0; k < result.Length; k++)
-                    result[k] -= h[k];
-            }
-            return result;
+                area -= hole.LoopArea();
+            return area;
         }
 
         private static readonly double[] GaussNodes = { -0.9061798459386640, -0.5384693101056831, 0d, 0.5384693101056831, 0.9061798459386640 };
         private static readonly double[] GaussWeights = { 0.2369268850561891, 0.4786286704993665, 0.5688888888888889, 0.4786286704993665, 0.2369268850561891 };
 
-        private double[] LoopIntegrals()
+        private double LoopArea()
         {
-            var sum = new double[5];
+            double sum = 0d;
             foreach (mcsEdge edge in _edges)
             {
                 int n = edge.Subdivisions;
@@ -226,22 +217,12 @@ namespace NorroRex.ManagedWrappers
                     for (int g = 0; g < GaussNodes.Length; g++)
                     {
                         double t = (s + 0.5d * (GaussNodes[g] + 1d)) / n;
-                        double w = GaussWeights[g] * 0.5d / n;
                         edge.Eval(t, out double x, out double y, out double dx, out double dy);
-                        sum[0] += w * x * dy;
-                        sum[1] += w * x * x / 2d * dy;
-                        sum[2] += -w * y * y / 2d * dx;
-                        sum[3] += w * x * x * x / 3d * dy;
-                        sum[4] += -w * y * y * y / 3d * dx;
+                        sum += GaussWeights[g] * 0.5d / n * x * dy;
                     }
                 }
             }
-            if (sum[0] < 0d)
-            {
-                for (int k = 0; k < sum.Length; k++)
-                    sum[k] = -sum[k];
-            }
-            return sum;
+            return Math.Abs(sum);
         }
     }
 }

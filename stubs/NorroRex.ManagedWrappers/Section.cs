@@ -11,17 +11,15 @@ namespace NorroRex.ManagedWrappers
     {
         string Name { get; }
 
-        /// <summary>ID of the plate segment the stiffener sits on (set by the engine).</summary>
+        /// <summary>ID of the plate segment the stiffener sits on (set by the engine; 0 here: the computed macros have no stiffener slots).</summary>
         int PlateSegmentID { get; }
 
-        /// <summary>ID of the stiffener itself, unique among plate segment and stiffener IDs (set by the engine).</summary>
+        /// <summary>ID of the stiffener itself, unique among plate segment and stiffener IDs (set by the engine; 0 here).</summary>
         int GetID();
     }
 
     public sealed class mEdgeStiffener : ImStiffener
     {
-        private int _id;
-
         private mEdgeStiffener()
         {
         }
@@ -47,25 +45,18 @@ namespace NorroRex.ManagedWrappers
         public List<float> Angles { get; private set; }
 
         /// <summary>True if the stiffener sits at the start (A) of its plate segment's edge, false at its end (B).</summary>
-        public bool FromA { get; internal set; }
+        public bool FromA { get; }
 
-        public int PlateSegmentID { get; internal set; }
+        public int PlateSegmentID { get; }
 
         public int GetID()
         {
-            return _id;
-        }
-
-        internal void SetID(int id)
-        {
-            _id = id;
+            return 0;
         }
     }
 
     public sealed class mIntermediateStiffener : ImStiffener
     {
-        private int _id;
-
         private mIntermediateStiffener()
         {
         }
@@ -99,39 +90,34 @@ namespace NorroRex.ManagedWrappers
         public float AlphaDeg { get; private set; }
         public float Radius { get; private set; }
 
-        /// <summary>Taken from the plate segment it sits on.</summary>
-        public WrappedConstants.PlateBucklingType BucklingType { get; internal set; }
+        public WrappedConstants.PlateBucklingType BucklingType { get; private set; }
 
-        public int PlateSegmentID { get; internal set; }
+        public int PlateSegmentID { get; }
 
         public int GetID()
         {
-            return _id;
-        }
-
-        internal void SetID(int id)
-        {
-            _id = id;
+            return 0;
         }
     }
 
+    /// <summary>The engine makes none: the macros it computes have no stiffener slots.</summary>
     public sealed class mDesignStiffener
     {
-        internal mDesignStiffener()
+        private mDesignStiffener()
         {
         }
 
-        public List<int> PlateSegmentIDs1 { get; internal set; } = new List<int>();
-        public List<int> PlateSegmentIDs2 { get; internal set; } = new List<int>();
-        public int SupportedPlateID { get; internal set; } = -1;
-        public int WebPlateID { get; internal set; } = -1;
-        public float Hw { get; internal set; }
-        public WrappedConstants.TredMethod AutoCalculate { get; internal set; } = WrappedConstants.TredMethod.DesignStiffener_Tred_Auto_SigmaCr;
-        public double SigmaCr_N { get; internal set; }
-        public double SigmaCr_M { get; internal set; }
-        public double K_N { get; internal set; }
-        public double K_M { get; internal set; }
-        public WrappedConstants.DesignStiffenerType Type { get; internal set; } = WrappedConstants.DesignStiffenerType.INVALID;
+        public List<int> PlateSegmentIDs1 { get; } = new List<int>();
+        public List<int> PlateSegmentIDs2 { get; } = new List<int>();
+        public int SupportedPlateID { get; } = -1;
+        public int WebPlateID { get; } = -1;
+        public float Hw { get; }
+        public WrappedConstants.TredMethod AutoCalculate { get; } = WrappedConstants.TredMethod.DesignStiffener_Tred_Auto_SigmaCr;
+        public double SigmaCr_N { get; }
+        public double SigmaCr_M { get; }
+        public double K_N { get; }
+        public double K_M { get; }
+        public WrappedConstants.DesignStiffenerType Type { get; } = WrappedConstants.DesignStiffenerType.INVALID;
     }
 
     public sealed class mDBSection
@@ -247,15 +233,6 @@ namespace NorroRex.ManagedWrappers
         /// <summary>Number of 90 degree bends of a cold formed section (EN 1993-1-3 3.2.2); 0 here.</summary>
         public float NumberOf90DegreeFoldings { get; internal set; }
 
-        /// <summary>Gross area of the outline, mm^2 (root fillets included). Not read by SectionBuilder.</summary>
-        public double Area { get; internal set; }
-
-        /// <summary>Second moment of area about the centroidal strong axis (horizontal, y-y), mm^4. Not read by SectionBuilder.</summary>
-        public double Iy { get; internal set; }
-
-        /// <summary>Second moment of area about the centroidal weak axis (vertical, z-z), mm^4. Not read by SectionBuilder.</summary>
-        public double Iz { get; internal set; }
-
         internal List<int> ShearY = new List<int>();
         internal List<int> ShearZ = new List<int>();
         internal List<int> TopFlange = new List<int>();
@@ -297,12 +274,11 @@ namespace NorroRex.ManagedWrappers
         internal mDBSecDraft_Section SecDraft;
         internal mDBSectionDesignParam_Steel DesignParam;
         internal List<ImStiffener> Stiffeners = new List<ImStiffener>();
-        internal List<mDesignStiffener> DesignStiffeners = new List<mDesignStiffener>();
 
         /// <summary>The outline and its holes are closed loops of positive area.</summary>
         public bool IsGeometryCheckSuccesful()
         {
-            return Outline != null && Outline.IsClosed() && DesignParam != null && DesignParam.Area > 0d;
+            return Outline != null && Outline.IsClosed() && Outline.Area() > 0d;
         }
 
         public mDBSection GetDBSection()
@@ -330,16 +306,16 @@ namespace NorroRex.ManagedWrappers
             return DesignParam;
         }
 
-        /// <summary>The input stiffeners, same count and order (nulls kept), placed on plate segments.</summary>
+        /// <summary>The input stiffeners, same count and order (nulls kept). The computed macros have no stiffener slots, so none is placed.</summary>
         public List<ImStiffener> GetStiffeners()
         {
             return new List<ImStiffener>(Stiffeners);
         }
 
-        /// <summary>One design stiffener for each non-null input stiffener.</summary>
+        /// <summary>None: no stiffener is placed.</summary>
         public List<mDesignStiffener> GetDesignStiffeners()
         {
-            return new List<mDesignStiffener>(DesignStiffeners);
+            return new List<mDesignStiffener>();
         }
 
         /// <summary>The outline. Coated steel gets the same outline: these shapes carry no coating allowance.</summary>
@@ -356,13 +332,18 @@ namespace NorroRex.ManagedWrappers
         private const int WeldedIorH = 101;
 
         /// <summary>
-        /// Builds the section of a macro. Returns null and adds a line to <paramref name="problems"/> for a macro code it does not compute
-        /// or values that make no valid shape. <paramref name="createRotatedCopy"/> is not computed (ignored).
+        /// Builds the section of a macro. Returns null and adds a line to <paramref name="problems"/> for an empty name, a macro code it
+        /// does not compute or values that make no valid shape. <paramref name="createRotatedCopy"/> is not computed (ignored).
         /// </summary>
         public static mcDPSSection Create(int macroCode, float[] data, string name, WrappedConstants.eShapingMethod shapingMethod, string origin,
             WrappedConstants.SectionType sectionType, WrappedConstants.eThicknessToleranceType thicknessToleranceType, bool createRotatedCopy,
             float fy, ref string problems, List<ImStiffener> stiffeners)
         {
+            if (string.IsNullOrEmpty(name))
+            {
+                AddProblem(ref problems, "The section needs a name.");
+                return null;
+            }
             int count = macroCode == RolledIorH ? 5 : macroCode == WeldedIorH ? 7 : macroCode == HotCHS ? 2 : -1;
             if (count < 0)
             {
@@ -402,23 +383,15 @@ namespace NorroRex.ManagedWrappers
 
             section.DBSection = new mDBSection
             {
-                Name = name ?? "",
+                Name = name,
                 Type = sectionType,
                 SubType = macroCode == RolledIorH ? "IH" : macroCode == WeldedIorH ? "WI" : "CHS",
                 Origin = origin ?? "",
                 Parameters = ParametersString(macroCode, data)
             };
             section.DesignParam.ThicknessToleranceType = thicknessToleranceType;
-
-            double[] integrals = section.Outline.AreaIntegrals();
-            double area = integrals[0];
-            double xc = integrals[1] / area;
-            double yc = integrals[2] / area;
-            section.DesignParam.Area = area;
-            section.DesignParam.Iy = integrals[4] - area * yc * yc;
-            section.DesignParam.Iz = integrals[3] - area * xc * xc;
-
-            PlaceStiffeners(section, stiffeners);
+            if (stiffeners != null)
+                section.Stiffeners.AddRange(stiffeners);
             return section;
         }
 
@@ -619,52 +592,6 @@ namespace NorroRex.ManagedWrappers
             section.DesignParam.ShearY.Add(1);
             section.DesignParam.ShearZ.Add(1);
             return section;
-        }
-
-        /// <summary>
-        /// Edge stiffeners go to the free plate ends (flange outstand tips, in turn), intermediate ones to the web (I) or the wall (CHS).
-        /// IDs of stiffeners follow the plate IDs. Each one gets a design stiffener of the matching type.
-        /// </summary>
-        private static void PlaceStiffeners(mcDPSSection section, List<ImStiffener> stiffeners)
-        {
-            if (stiffeners == null)
-                return;
-            bool isI = section.Plates.Count == 5;
-            int[] freeEndPlates = isI ? new[] { 1, 2, 4, 5 } : new[] { 1 };
-            int webPlate = isI ? 3 : 1;
-            int nextID = section.Plates.Count + 1;
-            int edgeCount = 0;
-            foreach (ImStiffener stiffener in stiffeners)
-            {
-                section.Stiffeners.Add(stiffener);
-                if (stiffener is mEdgeStiffener edge)
-                {
-                    edge.PlateSegmentID = freeEndPlates[edgeCount++ % freeEndPlates.Length];
-                    edge.FromA = false;
-                    edge.SetID(nextID++);
-                    section.DesignStiffeners.Add(new mDesignStiffener
-                    {
-                        PlateSegmentIDs1 = new List<int> { edge.GetID() },
-                        SupportedPlateID = edge.PlateSegmentID,
-                        Type = edge.Type == WrappedConstants.EdgeStiffnerType.Stiffener_Edge_TwoFoldings
-                            ? WrappedConstants.DesignStiffenerType.DesignStiffener_EdgeDoubleFolded
-                            : WrappedConstants.DesignStiffenerType.DesignStiffener_EdgeSingleFolded
-                    });
-                }
-                else if (stiffener is mIntermediateStiffener intermediate)
-                {
-                    intermediate.PlateSegmentID = webPlate;
-                    intermediate.BucklingType = section.Plates[webPlate - 1].BucklingTypes[0];
-                    intermediate.SetID(nextID++);
-                    section.DesignStiffeners.Add(new mDesignStiffener
-                    {
-                        PlateSegmentIDs1 = new List<int> { intermediate.GetID() },
-                        SupportedPlateID = webPlate,
-                        WebPlateID = webPlate,
-                        Type = WrappedConstants.DesignStiffenerType.DesignStiffener_IntermediateSingle
-                    });
-                }
-            }
         }
 
         /// <summary>Walks a closed outline, dropping zero-length lines and zero-radius arcs.</summary>

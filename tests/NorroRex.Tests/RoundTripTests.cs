@@ -153,3 +153,54 @@ namespace NorroRex.Tests
         }
     }
 }
+
+namespace NorroRex.Tests
+{
+    /// <summary>
+    /// A caller's own object type, written and read by reflection under its custom names.
+    /// </summary>
+    [RentaZa.Serialization.SerializationAtrributes.CustomSerializedName("TEST_INSPECTION")]
+    public class Inspection : ModelObjectWithName
+    {
+        [RentaZa.Serialization.SerializationAtrributes.CustomSerializedName("TEST_INSPECTION_Beam")]
+        public Beam Beam { get; set; }
+        public double Deflection { get; set; }
+        public eEccType Grade { get; set; } = eEccType.EccType_C;
+        public List<double> Readings { get; set; } = new List<double>();
+        public List<Node> Marks { get; set; } = new List<Node>();
+        [RentaZa.Serialization.SerializationAtrributes.DontSerialize]
+        public string Scratch { get; set; }
+
+        public override bool IsValid() => Beam != null;
+        public override void Serialize(NorroRex.Serialization.ISerializer serializer) => serializer.Serialize(this);
+    }
+
+    public class CustomTypeTests
+    {
+        [Fact]
+        public void CallersOwnTypeRoundTripsThroughTheReflectiveWriterAndReader()
+        {
+            var model = SampleModels.Small();
+            var beam = model.GetObjectList<Beam>().Single();
+            var inspection = new Inspection { Name = "I1", Beam = beam, Deflection = 12.5, Grade = eEccType.EccType_C, Scratch = "not saved" };
+            inspection.Readings.AddRange(new[] { 1.0, 2.5 });
+            inspection.Marks.Add(beam.Edge.StartNode);
+            model.Add(inspection);
+            var loaded = SampleModels.RoundTrip(model).GetObjectList<Inspection>().Single();
+
+            Assert.Equal("I1", loaded.Name);
+            Assert.Equal(beam.InstanceGuid, loaded.Beam.InstanceGuid);
+            Assert.Equal(12.5, loaded.Deflection);
+            Assert.Equal(new[] { 1.0, 2.5 }, loaded.Readings);
+            Assert.Equal(beam.Edge.StartNode.InstanceGuid, loaded.Marks.Single().InstanceGuid);
+            Assert.Null(loaded.Scratch);
+        }
+
+        [Fact]
+        public void RegisteringANameThatIsTakenAndAConverterOfAnotherTypeAreRefused()
+        {
+            Assert.Throws<ApplicationException>(() => NorroRex.Serialization.DBDeSerializer.AddDeserializationTarget<Inspection>());
+            Assert.Throws<ApplicationException>(() => NorroRex.Serialization.DBDeSerializer.AddPropertyConverter<Inspection, int, int>(nameof(Inspection.Deflection), v => v));
+        }
+    }
+}

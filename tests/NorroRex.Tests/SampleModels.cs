@@ -67,7 +67,10 @@ namespace NorroRex.Tests
             var file = Save(model);
             var loaded = Load(file, out var errors);
             Assert.Empty(errors.Errors);
-            var basis = new DiffBasis(new MemoryStream(file), new MemoryStream(Save(loaded)));
+            var resaved = Save(loaded);
+            Load(resaved, out var errorsAgain);
+            Assert.Empty(errorsAgain.Errors);
+            var basis = new DiffBasis(new MemoryStream(file), new MemoryStream(resaved));
             var rules = DiffBasis.GeneralRule(basis.ASchema, o => true, a => a.AttrValueType == AttrValueType.eDOUBLE,
                 DefaultRules.NumberEqualsWithTolerance, 1e-9);
             var diff = new ElroFenDiff(basis, rules);

@@ -342,7 +342,7 @@ namespace NorroRex.ModelObjects.Geometry
 
         public void Translate(double x, double y, double z)
         {
-            Plane *= MathObjects.Transform.Translation(x, y, z);
+            Plane += new Vector3D(x, y, z);
         }
 
         public override string ToString()
@@ -438,7 +438,7 @@ namespace NorroRex.ModelObjects.Geometry
         public bool TryGetPointTranslatedAlongEdge(out Point3D newPoint, Point3D referencePoint, double translation, bool towardsEndpoint = true)
         {
             double tranAngle = translation / Radius;
-            Transform rot = MathObjects.Transform.CreateRotationTransform(Plane.Z, Clockwise ? -tranAngle : tranAngle);
+            Transform rot = MathObjects.Transform.CreateRotationTransform(Plane.Z, Clockwise == towardsEndpoint ? -tranAngle : tranAngle);
             newPoint = (referencePoint - OrigoPoint) * rot + OrigoPoint;
             return IsPointOnEdge(newPoint);
         }
@@ -610,7 +610,7 @@ namespace NorroRex.ModelObjects.Geometry
 
             if (object.ReferenceEquals(start, end))
             {
-                plane = plane.Rotate(plane.Z, (origo.Value - start.Value).GetAbsoluteAngleRad(plane.X, plane.Z));
+                plane = plane.RotateAbs(plane.Z, plane.X.GetAbsoluteAngleRad(start.Value - origo.Value, plane.Z));
                 EndAngleRad = 2 * Math.PI;
             }
             else

@@ -45,6 +45,7 @@ namespace ModelComparer.ModelComparison
 
                 var store = new ComparatorStore();
                 if (compareOptions.Beams != null) store.Comparators.Add(typeof(Beam), new BeamComparator(compareOptions.Beams));
+                if (compareOptions.Plates != null) store.Comparators.Add(typeof(Plate), new PlateComparator(compareOptions.Plates));
                 if (compareOptions.PointLoads != null) store.Comparators.Add(typeof(NodeLoad), new NodeLoadComparator(compareOptions.PointLoads));
                 if (compareOptions.LineLoads != null) store.Comparators.Add(typeof(LineLoad), new LineLoadComparator(compareOptions.LineLoads));
                 if (compareOptions.UniformSurfaceLoads != null) store.Comparators.Add(typeof(UniformSurfaceLoad), new UniformSurfaceLoadComparator(compareOptions.UniformSurfaceLoads));

@@ -26,6 +26,7 @@ namespace ModelComparer.ObjectComparators {
         }
 
         public bool PositionsAreEqual(IEdge a, IEdge b) {
+            if (a == null && b == null) { return true; }
             if (a is Arc ca && b is Arc cb) { return PositionsAreEqual(ca, cb); }
             if (a is Line la && b is Line lb) { return PositionsAreEqual(la, lb); }
             return false;

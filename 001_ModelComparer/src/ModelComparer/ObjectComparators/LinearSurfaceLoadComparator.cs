@@ -52,7 +52,7 @@ namespace ModelComparer.ObjectComparators {
         private static bool LoadsAreEqual(LinearSurfaceLoad a, LinearSurfaceLoad b) {
             if (a.Point1.HasValue && b.Point1.HasValue && MathUtil.EqualsWithTolerance(a.Point1.Value, b.Point1.Value, 0.0001)) {
                 if (a.Point2.HasValue && b.Point2.HasValue && MathUtil.EqualsWithTolerance(a.Point2.Value, b.Point2.Value, 0.0001)) {
-                    if (a.Point3.HasValue && b.Point3.HasValue && MathUtil.EqualsWithTolerance(a.Point3.Value, b.Point3.Value, 0.0001)) {
+                    if (a.Point3.HasValue == b.Point3.HasValue && (!a.Point3.HasValue || MathUtil.EqualsWithTolerance(a.Point3.Value, b.Point3.Value, 0.0001))) {
                         return
                             MathUtil.EqualsWithTolerance(a.Load1, b.Load1, 0.0001) &&
                             MathUtil.EqualsWithTolerance(a.Load2, b.Load2, 0.0001) &&

@@ -1,3 +1,4 @@
+using NorroRex.MathObjects;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Structural;
 using ModelComparer.ObjectComparators.ComparisonParameters;

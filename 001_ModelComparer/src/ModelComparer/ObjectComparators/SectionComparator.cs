@@ -15,7 +15,7 @@ internal class SectionComparator : IModelObjectComparator
 
     public bool AreEqual(Section a, Section b)
     {
-        return a.SectionType == SectionType.HotRolledStandard && b.SectionType == SectionType.HotRolledStandard
+        return a.SectionType == SectionType.Steel_Standard && b.SectionType == SectionType.Steel_Standard
             ? a.Name == b.Name
             : a.SectionType == b.SectionType && a.Parameters == b.Parameters;
     }

@@ -6,8 +6,7 @@ using ModelComparer.ObjectComparators.ComparisonParameters.Support;
 using NorroRex.MathObjects;
 #else
 
-using NorroRex.Math;
-using NorroRex.Math.MathObjects;
+using NorroRex.MathObjects;
 
 #endif
 

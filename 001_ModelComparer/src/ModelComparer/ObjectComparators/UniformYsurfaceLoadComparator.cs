@@ -7,8 +7,7 @@ using ModelComparer.ObjectComparators.ComparisonParameters.Load;
 using NorroRex.MathObjects;
 #else
 
-using NorroRex.Math;
-using NorroRex.Math.MathObjects;
+using NorroRex.MathObjects;
 
 #endif
 

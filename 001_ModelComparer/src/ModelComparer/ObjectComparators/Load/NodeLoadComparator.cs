@@ -6,8 +6,7 @@ using ModelComparer.ObjectComparators.ComparisonParameters.Load;
 using NorroRex.MathObjects;
 #else
 
-using NorroRex.Math;
-using NorroRex.Math.MathObjects;
+using NorroRex.MathObjects;
 
 #endif
 

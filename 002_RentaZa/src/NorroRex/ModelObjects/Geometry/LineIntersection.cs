@@ -16,9 +16,9 @@ namespace NorroRex.ModelObjects.Geometry
 
         readonly Line line;
 
-        private Orientation GetOrientation(Point3D p, Point3D q, Point3D r, double tolerance = 1e-4)
+        private Orientation GetOrientation(Point3D p, Point3D q, Point3D r, Vector3D normal, double tolerance = 1e-4)
         {
-            double val = (q.Y - p.Y) * (r.X - q.X) - (q.X - p.X) * (r.Y - q.Y);
+            double val = -(q - p).CrossProduct(r - q).DotProduct(normal);
 
             if (new Line(p, q).PointDistanceFromLine(r, tolerance).EqualsWithTolerance(0.0, tolerance) ||
                 new Line(p, r).PointDistanceFromLine(q, tolerance).EqualsWithTolerance(0.0, tolerance) ||
@@ -162,10 +162,11 @@ namespace NorroRex.ModelObjects.Geometry
 
             }
 
-            Orientation o1 = GetOrientation(p1, q1, p2, tolerance);
-            Orientation o2 = GetOrientation(p1, q1, q2, tolerance);
-            Orientation o3 = GetOrientation(p2, q2, p1, tolerance);
-            Orientation o4 = GetOrientation(p2, q2, q1, tolerance);
+            Vector3D normal = (q1 - p1).CrossProduct(q2 - p2);
+            Orientation o1 = GetOrientation(p1, q1, p2, normal, tolerance);
+            Orientation o2 = GetOrientation(p1, q1, q2, normal, tolerance);
+            Orientation o3 = GetOrientation(p2, q2, p1, normal, tolerance);
+            Orientation o4 = GetOrientation(p2, q2, q1, normal, tolerance);
 
             if (o1 != o2 && o3 != o4)
                 return true;
@@ -179,7 +180,7 @@ namespace NorroRex.ModelObjects.Geometry
             if (o3 == Orientation.Collinear && other.IsPointOnEdge(p1, tolerance))
                 return true;
 
-            if (o3 == Orientation.Collinear && other.IsPointOnEdge(q1, tolerance))
+            if (o4 == Orientation.Collinear && other.IsPointOnEdge(q1, tolerance))
                 return true;
 
             return false;

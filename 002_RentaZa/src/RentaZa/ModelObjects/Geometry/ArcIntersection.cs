@@ -126,7 +126,7 @@ namespace NorroRex.ModelObjects.Geometry
 
             Vector3D planeIntersectionDirection = arc.Plane.Z.CrossProduct(other.Plane.Z).UnitVector;
 
-            Vector3D directionFromIntersectionToAnyArcPoint = (planeIntersectionDirection.GetSmallerAngleRad(arc.Plane.X) < Math.PI / 4 ? arc.Plane.Y : arc.Plane.X);
+            Vector3D directionFromIntersectionToAnyArcPoint = (Math.Abs(planeIntersectionDirection.DotProduct(arc.Plane.X)) > Math.Cos(Math.PI / 4) ? arc.Plane.Y : arc.Plane.X);
             Point3D pointOnIntersectionLine =  Intersect(other.Plane, new Line(arc.OrigoPoint, arc.OrigoPoint + directionFromIntersectionToAnyArcPoint), tolerance);
 
             Line intersectionLine = new Line(pointOnIntersectionLine + planeIntersectionDirection * 2 * arc.Radius, pointOnIntersectionLine + planeIntersectionDirection * -2 * arc.Radius);

@@ -99,7 +99,7 @@ namespace NorroRex.ModelObjects.Geometry
 
         public override bool IsValid()
         {
-            if (BackRefs.Any(r => r.Get is IStructuralObject) && Length < Constants.Values.EPS_LINE)
+            if (BackRefs.Any(r => r.ReferenceHolder is IStructuralObject) && Length < Constants.Values.EPS_LINE)
             {
                 return false;
             }
@@ -160,7 +160,7 @@ namespace NorroRex.ModelObjects.Geometry
         {
             var startToEndDirection = towardsEndpoint ? EndNode.Value - referencePoint : StartNode.Value - referencePoint;
             newPoint = referencePoint + ( startToEndDirection.UnitVector * ((startToEndDirection.Length < translation) ? startToEndDirection.Length : translation) );
-            return IsPointOnEdge(referencePoint);
+            return IsPointOnEdge(newPoint);
         }
 
         public bool EvaluateEdgeAtParameter(out Point3D newPoint, double parameter)

@@ -22,6 +22,7 @@ namespace NorroRex.ModelObjects.Load
             get => _directionType;
             set
             {
+                _directionType = value;
                 if (value == eLoadDirectionType.Local)
                 {
                     HandleValueChange(this, EventArgs.Empty);
@@ -30,8 +31,6 @@ namespace NorroRex.ModelObjects.Load
                 {
                     _localCoordSys.Set(new CoordinateSystem(MathObjects.Plane.GlobalXY, OwnerGuid));
                 }
-
-                _directionType = value;
             }
         }
         

@@ -1,7 +1,7 @@
 using NorroRex.Constants;
 using NorroRex.ModelObjects.Material;
 using NorroRex.ModelObjects.Sections;
-using SectionBank.SectionPreview;
+using static NorroRex.ModelObjects.Sections.SectionBank.SectionPreview;
 
 namespace NorroRex.ModelObjects.Sections
 {
@@ -29,7 +29,7 @@ namespace NorroRex.ModelObjects.Sections
 
         public Section BuildSectionByMacro(SectionMacro sectionMacro, ISteel material, string name,
             eShapingMethod shapingMethod, out string problems, Section toBeModified = null,
-            SectionType sectionType = SectionType.Hot_rolled, eThicknessToleranceType thTolerance = eThicknessToleranceType.Normal,
+            SectionType sectionType = SectionType.Steel_StandardMacro, eThicknessToleranceType thTolerance = eThicknessToleranceType.ThicknessTolerance_Normal,
             string origin = "API", bool createRotatedCopy = false)
         {
             return SectionBuilder.BuildSectionByMacro(sectionMacro, material, name, shapingMethod,

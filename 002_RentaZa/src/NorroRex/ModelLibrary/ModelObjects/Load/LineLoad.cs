@@ -42,6 +42,7 @@ namespace NorroRex.ModelObjects.Load
             get => _directionType;
             set
             {
+                _directionType = value;
                 if (value == eLoadDirectionType.Local)
                 {
                     HandleValueChange(this, EventArgs.Empty);
@@ -50,7 +51,6 @@ namespace NorroRex.ModelObjects.Load
                 {
                     _localCoordSys.Set(new CoordinateSystem(Plane.GlobalXY, OwnerGuid));
                 }
-                _directionType = value;
             }
         }
 

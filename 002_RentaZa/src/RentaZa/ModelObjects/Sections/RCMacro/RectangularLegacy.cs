@@ -17,7 +17,7 @@ namespace RentaZa.ModelObjects.Sections.RCMacro
         public float CoverA { get => Data[2]; set => Data[2] = value; }
 
         public RectangularLegacy(float H = 500, float B = 250)
-            : base(SectionMacroCode.eReinforcedRectangular_802, new float[2], 0)
+            : base(SectionMacroCode.eRectangular_406, new float[3], 0)
         {
             Height = H;
             Width = B;

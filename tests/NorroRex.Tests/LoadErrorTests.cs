@@ -14,7 +14,10 @@ namespace NorroRex.Tests
     /// </summary>
     public class LoadErrorTests
     {
-        private static byte[] EditSchema(byte[] file, Func<string, string> edit)
+        /// <summary>
+        /// The file with its schema.json edited and, where given, records appended to its data.bin.
+        /// </summary>
+        internal static byte[] EditSchema(byte[] file, Func<string, string> edit, byte[] appendData = null)
         {
             var header = ElroFenFile.Encoding.GetBytes(ElroFenFile.ElroFenHeader).Length;
             var zipped = new MemoryStream();
@@ -26,8 +29,14 @@ namespace NorroRex.Tests
                 using (var reader = new StreamReader(entry.Open()))
                     schema = reader.ReadToEnd();
                 entry.Delete();
-                using var writer = new StreamWriter(archive.CreateEntry(ElroFenFile.SCHEMAFILE).Open());
-                writer.Write(edit(schema));
+                using (var writer = new StreamWriter(archive.CreateEntry(ElroFenFile.SCHEMAFILE).Open()))
+                    writer.Write(edit(schema));
+                if (appendData != null)
+                {
+                    using var data = archive.GetEntry(ElroFenFile.DATAFILE).Open();
+                    data.Seek(0, SeekOrigin.End);
+                    data.Write(appendData);
+                }
             }
             return file.Take(header).Concat(zipped.ToArray()).ToArray();
         }

@@ -1,6 +1,7 @@
 using NorroRex.Constants;
 using NorroRex.MathObjects;
 using NorroRex.ModelObjects.Calculation.Analysis;
+using NorroRex.ModelObjects.Calculation.Design;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.General.Portions;
 using NorroRex.ModelObjects.Geometry;
@@ -102,11 +103,20 @@ namespace NorroRex.Tests
             var elongation = new Elongation { Name = "e", LoadCase = dead, Beam = beam, DeltaLength = 2 };
             var pretension = new Pretension { Name = "p", LoadCase = dead, Beam = beam, Force = 100 };
             var windGlobal = new WindGlobal { Name = "W", MainDirection = 90, Area = 100, Z = 10, Damping = 0.05 };
-            var windSurface = new WindSurface { Name = "WS", Category = WindSurfaceType.EN1991_1_4_RectBuildWalls, Value = 1, WindGlobal = windGlobal };
+            var windSurface = new WindSurface
+            {
+                Name = "WS", Category = WindSurfaceType.EN1991_1_4_RectBuildWalls, Value = 1, WindGlobal = windGlobal,
+                WindPressureFriction = new WindPressureFriction { Name = "F", Value = 0.02 },
+                WindPressureVelocity = new WindPressureVelocity { Name = "V", Velocity = 25, Altitude = 120 },
+                WindPressureInternal = new WindPressureInternal { Name = "I", Type = new List<int> { 1 }, Cpi = new List<double> { 0.2 }, Mu = new List<double> { 0.3 }, HD = new List<double> { 1 }, ReferenceCpe = new List<double> { -0.7 }, Fraction = new List<double> { 0.5 } },
+            };
+            var mesh = new LoadTransferMesh { LoadCase = live, SurfaceId = 7 };
+            var otherGroups = new LoadGroupData.LoadGroup[] { new LoadGroupData.Accidental("A"), new LoadGroupData.AccidentalSnow("AS"), new LoadGroupData.Crane(1.35f, 1, 0.9f, 0.5f, "C"), new LoadGroupData.Fire(true, eFireCombinationFacQ1.INVALID, "F"), new LoadGroupData.Meteorological(0.6f, 0.2f, 0, false, "M"), new LoadGroupData.Wind(0.6f, 0.2f, 0, "W") };
             var lineWind = new LineWindLoad { Name = "lw", LoadCase = live, Beam = beam, Edge = line, Velocity = 25, Cpe = 0.8, Intensity = 1.2 };
             var surfaceWind = new SurfaceWindLoad { Name = "sw", LoadCase = live, Polygon = plate.Polygon, WindSurface = windSurface, Velocity = 25, Cpe = -0.7 };
-            var model = new List<ModelObject> { coated, rebar, beam, plate, combination, uniform, linear, beamThermal, plateThermal, displacement, elongation, pretension, lineWind, surfaceWind };
+            var model = new List<ModelObject> { coated, rebar, beam, plate, combination, uniform, linear, beamThermal, plateThermal, displacement, elongation, pretension, lineWind, surfaceWind, mesh };
             model.AddRange(items);
+            model.AddRange(otherGroups.Select(group => new LoadCase(group, name: group.Name)));
             var loaded = SampleModels.RoundTrip(new NorroRexModel(model));
 
             var loadedCombination = loaded.GetObjectList<LoadCombination>().Single();
@@ -115,6 +125,7 @@ namespace NorroRex.Tests
             Assert.Equal(30, loaded.GetObjectList<Concrete>().Single().Fck);
             Assert.Equal(-3, loaded.GetObjectList<LinearSurfaceLoad>().Single().Load3);
             Assert.Equal("W", loaded.GetObjectList<SurfaceWindLoad>().Single().WindSurface.WindGlobal.Name);
+            Assert.Equal(new[] { "A", "AS", "C", "F", "G", "M", "Q", "S", "W" }, loaded.GetObjectList<LoadCase>().Select(c => c.LoadGroup.Name).OrderBy(n => n));
         }
 
         [Fact]
@@ -140,13 +151,18 @@ namespace NorroRex.Tests
             var massCombination = new MassCombination.DeserializationProxy { InstanceGuid = Guid.NewGuid(), Name = "MC" }.Deserialize(handler);
             var massItem = new MassCombItem.DeserializationProxy { InstanceGuid = Guid.NewGuid(), Modifier = 0.8f, MassCombination = massCombination, MassCase = massCase }.Deserialize(handler);
             var dynamicSettings = new DynamicSettings { Owner = massCombination, LoadCombination = new LoadCombination("SLS"), EigenValueNum = 6 };
-            model.Add(new List<ModelObject> { layer, node, picture, storey, portion, massItem, dynamicSettings, new ResultSettings { Reactions = false } });
+            var design = new DesignSettings { BucklingCheckPortion = portion, SteelCrossSectionGm1 = true };
+            design.Combinations.Add(dynamicSettings.LoadCombination);
+            var hinges = new PlasticHingeSettings { Portion = portion, ResultSettings = new ResultSettings { Reactions = false }, Tolerance = 0.02 };
+            model.Add(new List<ModelObject> { layer, node, picture, storey, portion, massItem, dynamicSettings, design, hinges });
             var loaded = SampleModels.RoundTrip(model);
 
             Assert.Equal("Hall", loaded.SystemModelObject.ModelName);
             Assert.Equal("Level 1", loaded.SystemModelObject.StoreyRoot.Items.OfType<PortionFolder>().Single().Name);
             Assert.Same(loaded.GetObjectList<Node>().Single(n => n.InstanceGuid == node.InstanceGuid), loaded.SystemModelObject.PortionRoot.Items.OfType<ModelPortion>().Single().Items.Single());
-            Assert.Equal("Steelwork", loaded.GetObjectList<Node>().Single(n => n.InstanceGuid == node.InstanceGuid).Layer.AsModelObject.ToString().Split(',')[0]);
+            Assert.Equal("Steelwork", ((Layer)loaded.GetObjectList<Node>().Single(n => n.InstanceGuid == node.InstanceGuid).Layer).Name);
+            Assert.Equal("SLS", loaded.GetObjectList<DesignSettings>().Single().Combinations.Single().Name);
+            Assert.False(loaded.GetObjectList<PlasticHingeSettings>().Single().ResultSettings.Reactions);
             Assert.Equal("Dead", loaded.GlobalSettingsObject.SelfWeightCase.Name);
             Assert.False(loaded.GetObjectList<MassDirection>().Single().GlobalZ);
             Assert.Equal(0.8f, loaded.GetObjectList<MassCombItem>().Single().Modifier);

@@ -191,8 +191,32 @@ namespace NorroRex.Tests
         public override void Serialize(NorroRex.Serialization.ISerializer serializer) => serializer.Serialize(this);
     }
 
+    /// <summary>
+    /// A caller's type whose stored deflection, in metres, is read in millimetres through a property converter.
+    /// </summary>
+    public class Survey : ModelObjectWithName
+    {
+        public double Deflection { get; set; }
+
+        public static double MetresToMillimetres(double metres) => metres * 1000;
+
+        public override bool IsValid() => true;
+        public override void Serialize(NorroRex.Serialization.ISerializer serializer) => serializer.Serialize(this);
+    }
+
     public class CustomTypeTests
     {
+        [Fact]
+        public void PropertyConverterAppliesToTheValueRead()
+        {
+            NorroRex.Serialization.DBDeSerializer.AddPropertyConverter<Survey, double, double>(nameof(Survey.Deflection), Survey.MetresToMillimetres);
+            var model = new NorroRexModel(new Survey { Name = "S1", Deflection = 0.012 });
+            var loaded = SampleModels.Load(SampleModels.Save(model), out var errors).GetObjectList<Survey>().Single();
+
+            Assert.Empty(errors.Errors);
+            Assert.Equal(12, loaded.Deflection, 9);
+        }
+
         [Fact]
         public void CallersOwnTypeRoundTripsThroughTheReflectiveWriterAndReader()
         {

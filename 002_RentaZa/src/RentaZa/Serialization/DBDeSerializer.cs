@@ -256,6 +256,9 @@ public partial class DBDeSerializer
         if (pi.PropertyType != converterReturnType)
             throw new ApplicationException(string.Format($"The converter method return value of {converterReturnType} does not match {pi.PropertyType} for the property {propertyName} on type {typeof(T)}"));
         _propertyConverters.Add(pi, converter);
+        // A type registered already (the static constructor registers every loaded type) is built again to apply the converter.
+        if (_dynamicDeserializers.ContainsKey(CustomSerializedNameAttribute.GetSerializationName(typeof(T))))
+            _dynamicDeserializers[CustomSerializedNameAttribute.GetSerializationName(typeof(T))] = BuildDynamicDeserializerMethod(typeof(T));
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using NorroRex.Connection;
-using NorroRex.Constants;
 using NorroRex.MathObjects;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
@@ -53,6 +52,8 @@ namespace Example
             var d = new Node(0, 4000, 0);
             var beamLine = new Line(a.Value, b.Value);
             var section = SectionDemo.BuildBeamSection(steel, out string problems);
+            if (section == null)
+                Console.Error.WriteLine("The beam's section could not be built: " + problems);
             var beam = new Beam(beamLine, section, Release.GetDefault(), Release.GetDefault(), "B1");
             var polygon = new Polygon(new IEdge[] { new Line(a.Value, b.Value), new Line(b.Value, c.Value), new Line(c.Value, d.Value), new Line(d.Value, a.Value) });
             var plate = new Plate(polygon, steel, 10, 500, "P1");

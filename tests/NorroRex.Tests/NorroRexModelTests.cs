@@ -9,6 +9,9 @@ using System;
 using System.Linq;
 using Xunit;
 
+// Some tests change the default layer, style and release that every model in the process shares: run them one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace NorroRex.Tests
 {
     public class NorroRexModelTests

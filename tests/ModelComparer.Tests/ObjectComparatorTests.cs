@@ -231,7 +231,7 @@ namespace ModelComparer.Tests
             ["none"] = l => { },
             ["heavier"] = l => l.Z = -20,
             ["eccentric"] = l => l.EccY = 50,
-            ["on the beam's edge"] = l => l.Edge = LoadedBeam.Edge,
+            ["other edge"] = l => l.Edge = Line(100, 6000),
             ["other load case"] = l => l.LoadCase = new LoadCase(new LoadGroupData.Permanent("G"), name: "Dead 2"),
         };
 
@@ -239,7 +239,7 @@ namespace ModelComparer.Tests
         [InlineData("none", "")]
         [InlineData("heavier", "CompareLoadIntensity")]
         [InlineData("eccentric", "ComparePosition")]
-        [InlineData("on the beam's edge", "ComparePosition")]
+        [InlineData("other edge", "ComparePosition")]
         [InlineData("other load case", "CompareLoadCase")]
         public void NodeLoadRules(string change, string expected)
         {

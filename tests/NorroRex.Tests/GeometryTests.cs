@@ -171,6 +171,14 @@ namespace NorroRex.Tests
             Assert.Equal(valid, arc.IsValid());
         }
 
+        [Fact]
+        public void ArcCentredOnItsStartIsNotValid()
+        {
+            var arc = Geo.Arc(Geo.P(0, 0), Geo.P(10, 0), Geo.P(0, 0), false);
+            Assert.True(double.IsNaN(arc.Length));
+            Assert.False(arc.IsValid());
+        }
+
         [Theory]
         [InlineData(0, 10, 0, true)]      // clockwise from 30 deg down through 0 ...
         [InlineData(330, 10, 0, true)]    // ... to 300 deg

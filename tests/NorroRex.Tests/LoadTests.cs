@@ -46,8 +46,12 @@ namespace NorroRex.Tests
         public void LineLoadSplitsAtPoints()
         {
             var ramp = Ramp();
+            ramp.Multiplier = 1.5;
+            ramp.EccType = eEccType.EccType_TR;
             Assert.True(ramp.SplitLoadByPoint(Geo.P(0, 1500), out var first, out var second));
             Assert.Equal(new[] { -2, -3.5, -3.5, -8 }, new[] { first.Z1, first.Z2, second.Z1, second.Z2 });
+            Assert.Equal(new[] { 1.5, 1.5 }, new[] { first.Multiplier, second.Multiplier });
+            Assert.Equal(new[] { eEccType.EccType_TR, eEccType.EccType_TR }, new[] { first.EccType, second.EccType });
             Geo.Near(Geo.P(0, 0), first.Edge.StartNode.Value);
             Geo.Near(Geo.P(0, 1500), first.Edge.EndNode.Value);
             Geo.Near(Geo.P(0, 6000), second.Edge.EndNode.Value);
@@ -125,6 +129,16 @@ namespace NorroRex.Tests
             Assert.Equal(ys != null, load.TryGetRealEndPoint(out var end));
             Geo.Near(ys == null ? Point3D.GlobalOrigo : Geo.P(0, ys[0]), start);
             Geo.Near(ys == null ? Point3D.GlobalOrigo : Geo.P(0, ys[1]), end);
+        }
+
+        [Fact]
+        public void NodeLoadTakesItsBeamEdgeUnlessGivenOne()
+        {
+            var edge = new Line(Geo.P(0, 0), Geo.P(0, 6000));
+            var beam = BeamOn(edge);
+            Assert.Same(edge, new NodeLoad(Dead, beam, new Node(Geo.P(0, 3000)), z: -10).Edge);
+            var given = new Line(Geo.P(0, 0), Geo.P(0, 3000));
+            Assert.Same(given, new NodeLoad(Dead, beam, new Node(Geo.P(0, 3000)), given, z: -10).Edge);
         }
 
         [Fact]

@@ -328,7 +328,7 @@ namespace NorroRex.ModelObjects.Geometry
             {
                 return false;
             }
-            if (Length < 0.0001)
+            if (!(Length >= 0.0001))
             {
                 return false;
             }

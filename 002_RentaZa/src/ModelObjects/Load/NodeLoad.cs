@@ -195,7 +195,7 @@ namespace NorroRex.ModelObjects.Load
             Point = point3D;
             StructuralObject = structuralObject;
             LoadCase = loadCase;
-            Edge = edge;
+            Edge = edge ?? Edge;
             X = x;
             Y = y;
             Z = z;

@@ -292,6 +292,8 @@ namespace NorroRex.ModelObjects.Load
             GetForcesAtPoint(point, out double middleX, out double middleY, out double middleZ);
             endLoad.EccY = startLoad.EccY = EccY;
             endLoad.EccZ = startLoad.EccZ = EccZ;
+            endLoad.EccType = startLoad.EccType = EccType;
+            endLoad.Multiplier = startLoad.Multiplier = Multiplier;
             endLoad.LoadCase = startLoad.LoadCase = this.LoadCase;
             endLoad.Name = startLoad.Name = Name;
             endLoad.DirectionType = startLoad.DirectionType = DirectionType;

@@ -150,8 +150,15 @@ namespace ModelComparer.Tests
                 j => PolygonComparatorBuilder.Build(j), Polygons[a](), Polygons[b]()));
         }
 
-        // CompareArea is left out: its rule (AreasAreEqual) always answers equal.
-        private const string PlateKeys = "CompareMaterial,CompareThickness,ComparePosition";
+        private const string PlateKeys = "CompareMaterial,CompareThickness,ComparePosition,CompareArea";
+
+        // The 6000 x 4000 rectangle with a half disc of radius 2000 on its right side, less a 2000 x 1000 pi hole:
+        // 24e6 + pi 2000^2 / 2 - 2000 * 1000 pi = 24e6, the rectangle's own area.
+        private static Polygon BulgeWithHole() => With(new Polygon(new IEdge[]
+        {
+            new Line(new Point3D(0, 0, 0), new Point3D(6000, 0, 0)), new Arc(2000, -Math.PI / 2, Math.PI / 2, new Plane(new Point3D(6000, 2000, 0)), false),
+            new Line(new Point3D(6000, 4000, 0), new Point3D(0, 4000, 0)), new Line(new Point3D(0, 4000, 0), new Point3D(0, 0, 0)),
+        }), p => p.SetHoles(new[] { Rectangle(1000, 500, 3000, 500 + 1000 * Math.PI, POLYGON_type.hole) }));
 
         private static readonly Dictionary<string, Action<Plate>> PlateChanges = new()
         {
@@ -159,18 +166,20 @@ namespace ModelComparer.Tests
             ["thicker"] = p => p.Thickness = 20,
             ["other material"] = p => p.Material = new Steel("S235", 210000, 0.3, 1.2e-5, 1.2e-5, 7850, 235, 215, 360, 360, 40, 40),
             ["other polygon"] = p => p.Polygon = Rectangle(0, 0, 6000, 5000),
+            ["other polygon of the same area"] = p => p.Polygon = BulgeWithHole(),
         };
 
         [Theory]
         [InlineData("none", "")]
         [InlineData("thicker", "CompareThickness")]
         [InlineData("other material", "CompareMaterial")]
-        [InlineData("other polygon", "ComparePosition")]
+        [InlineData("other polygon", "ComparePosition,CompareArea")]
+        [InlineData("other polygon of the same area", "ComparePosition")]
         public void PlateRules(string change, string expected)
         {
             Assert.Equal(expected, Detecting(PlateKeys,
-                k => new PlateComparatorBuilder().CompareMaterial(k == "CompareMaterial").CompareThickness(k == "CompareThickness").ComparePosition(k == "ComparePosition").CompareArea(false).Build(),
-                j => PlateComparatorBuilder.Build(j.Replace("}", ",\"CompareArea\":false}")), NewPlate(), With(NewPlate(), PlateChanges[change])));
+                k => new PlateComparatorBuilder().CompareMaterial(k == "CompareMaterial").CompareThickness(k == "CompareThickness").ComparePosition(k == "ComparePosition").CompareArea(k == "CompareArea").Build(),
+                j => PlateComparatorBuilder.Build(j), NewPlate(), With(NewPlate(), PlateChanges[change])));
         }
 
         private static readonly Dictionary<string, Func<IMaterial>> Materials = new()
@@ -232,6 +241,7 @@ namespace ModelComparer.Tests
             ["heavier"] = l => l.Z = -20,
             ["eccentric"] = l => l.EccY = 50,
             ["other edge"] = l => l.Edge = Line(100, 6000),
+            ["moved along the beam"] = l => l.Point = new Node(new Point3D(2500, 0, 0)),
             ["other load case"] = l => l.LoadCase = new LoadCase(new LoadGroupData.Permanent("G"), name: "Dead 2"),
         };
 
@@ -240,6 +250,7 @@ namespace ModelComparer.Tests
         [InlineData("heavier", "CompareLoadIntensity")]
         [InlineData("eccentric", "ComparePosition")]
         [InlineData("other edge", "ComparePosition")]
+        [InlineData("moved along the beam", "ComparePosition")]
         [InlineData("other load case", "CompareLoadCase")]
         public void NodeLoadRules(string change, string expected)
         {

@@ -63,6 +63,7 @@ public class NodeLoadComparator : IModelObjectComparator
         return a.EccType == b.EccType &&
                a.EccZ.EqualsWithTolerance(b.EccZ) &&
                a.EccY.EqualsWithTolerance(b.EccY) &&
+               a.Point.Value.EqualsWithTolerance(b.Point.Value) &&
                EdgeComparator.PositionsAreEqual(a.Edge, b.Edge);
     }
 }

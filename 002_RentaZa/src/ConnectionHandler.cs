@@ -88,7 +88,7 @@ namespace NorroRex.Connection
                             }
                             binaryWriter.Write((ulong)ms.Length);
                             ms.Position = 0;
-                            ms.CopyTo(toNorroRexPipe, (int)ms.Length);
+                            ms.CopyTo(toNorroRexPipe);
                         }
                     }
 
@@ -168,6 +168,7 @@ namespace NorroRex.Connection
                     dbWriter.WriteBinaryData(toNorroRexPipe, true);
 
                     sw.Write(IPCCommands.WaitForNorroRex);
+                    sw.Flush();
                     WaitForPipeDrain();
                     return bufferedObjects;
                 }
@@ -195,6 +196,7 @@ namespace NorroRex.Connection
                 sw.Write(IPCCommands.DeleteAll);
                 sw.Flush();
                 sw.Write(IPCCommands.WaitForNorroRex);
+                sw.Flush();
                 WaitForPipeDrain();
             }
         }
@@ -223,6 +225,7 @@ namespace NorroRex.Connection
                     ms.CopyTo(toNorroRexPipe);
                 }
                 sw.Write(IPCCommands.WaitForNorroRex);
+                sw.Flush();
                 WaitForPipeDrain();
             }
         }
@@ -270,6 +273,7 @@ namespace NorroRex.Connection
                     sw.Flush();
 
                     sw.Write(IPCCommands.WaitForNorroRex);
+                    sw.Flush();
                     WaitForPipeDrain();
                 }
             }, timeout);
@@ -296,6 +300,7 @@ namespace NorroRex.Connection
                     sw.Flush();
 
                     sw.Write(IPCCommands.WaitForNorroRex);
+                    sw.Flush();
                     WaitForPipeDrain();
                 }
             }, timeout);

@@ -77,6 +77,7 @@ namespace NorroRex.Tests
             Assert.Same(back.GetObjectList<Plate>().Single().Material, back.GetObjectList<Steel>().Single());
             Assert.Empty(back.GetObjectList<Beam>());
             Assert.Empty(back.GetObjectList<LoadCase>());
+            Assert.Empty(ConnectionHandler.GetObjsByType(new ObjectType[0], timeout).GetObjectList<Plate>());
         }
 
         [Fact]

@@ -179,7 +179,7 @@ namespace NorroRex.ModelObjects
     }
     public void ClearAllBackRefs()
     {
-      foreach (var reference in BackRefs)
+      foreach (var reference in BackRefs.ToList())
       {
         reference.Clear();
       }
@@ -354,9 +354,13 @@ namespace NorroRex.ModelObjects
       public DynamicAttrDesc Desc { get; }
 
       public DynamicModObjRefList(DynamicAttrDesc desc, CSModelObject referenceHolder, int predefinedSize = 0)
-      : base(referenceHolder, eReferenceType.eNotSet, predefinedSize)
+      : base(referenceHolder, eReferenceType.eNotSet)
       {
         Desc = desc;
+        for (var i = 0; i < predefinedSize; i++)
+        {
+          Add(null);
+        }
       }
 
       object IAttrProxy.Value => AsReadOnlyList();

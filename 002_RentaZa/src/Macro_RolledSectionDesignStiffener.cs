@@ -115,9 +115,9 @@ namespace NorroRex.ModelObjects.Sections
             if (Type == DesignStiffenerType.INVALID
                 || PlateSegments1.Count <= 0
                 || PlateSegments1.Where(o => !o.IsValid()).Count() > 0
-                || Type != DesignStiffenerType.DesignStiffener_IntermediateDouble
-                || PlateSegments2.Count <= 0
-                || PlateSegments2.Where(o => !o.IsValid()).Count() > 0)
+                || (Type == DesignStiffenerType.DesignStiffener_IntermediateDouble
+                    && (PlateSegments2.Count <= 0
+                    || PlateSegments2.Where(o => !o.IsValid()).Count() > 0)))
                 return false;
 
             if (SecDraft?.IsValid() != true || SupportedPlate == null || WebPlate == null)

@@ -77,7 +77,7 @@ namespace NorroRex.ModelObjects.Geometry
         {
             get
             {
-                Transform rotationMatrix = Transform.CreateRotationTransform(this.plane.Z, startAngleRad + AngleRadian / 2);
+                Transform rotationMatrix = Transform.CreateRotationTransform(this.plane.Z, this.clockwise ? startAngleRad - AngleRadian / 2 : startAngleRad + AngleRadian / 2);
                 return plane.X * radius * rotationMatrix + plane.O;
             }
         }
@@ -597,8 +597,8 @@ namespace NorroRex.ModelObjects.Geometry
                 double testPointAngle = this.plane.X.GetAbsoluteAngleRad(v, this.plane.Z);  // get angle between base plane axes and test point
                 testPointAngle = CSMathUtil.NormaliseAngleRad(testPointAngle);
                 if (CSMathUtil.EqualsWithTolerance(testPointAngle, StartAngleRad) || CSMathUtil.EqualsWithTolerance(testPointAngle, EndAngleRad)) return true; // If start or end point it's already in variation
-                if (clockwise && EndAngleRad <= testPointAngle && testPointAngle <= StartAngleRad) return true;
-                if (!clockwise && StartAngleRad <= testPointAngle && testPointAngle <= EndAngleRad) return true;
+                if (clockwise && CSMathUtil.NormaliseAngleRad(StartAngleRad - testPointAngle) <= AngleRadian) return true;
+                if (!clockwise && CSMathUtil.NormaliseAngleRad(testPointAngle - StartAngleRad) <= AngleRadian) return true;
             }
             return false;
         }
@@ -623,7 +623,7 @@ namespace NorroRex.ModelObjects.Geometry
         public override bool TryGetPointTranslatedAlongEdge(out Point3d newPoint, Point3d referencePoint, double translation, bool towardsEndpoint = true)
         {
             double angle = translation / this.Radius;   // angle coresponding the the translation
-            Transform rot = Transform.CreateRotationTransform(this.Plane.Z, this.Clockwise ? -angle : angle);
+            Transform rot = Transform.CreateRotationTransform(this.Plane.Z, (this.Clockwise == towardsEndpoint) ? -angle : angle);
             newPoint = (referencePoint - this.OrigoPoint) * rot + this.OrigoPoint;
             return IsPointOnEdge(newPoint, EPS_POINT);
         }
@@ -675,7 +675,7 @@ namespace NorroRex.ModelObjects.Geometry
 
             if (ReferenceEquals(start, end))
             {
-                this.plane = this.plane.Rotate(this.plane.Z, (origo.Value - start.Value).GetAbsoluteAngleRad(this.plane.X, this.plane.Z));     // Edge case: start and end points are the same and chord is a circle. Base plane's origo is rotated towards the start point
+                this.plane = this.plane.Rotate(this.plane.Z, this.plane.X.GetAbsoluteAngleRad(start.Value - origo.Value, this.plane.Z));     // Edge case: start and end points are the same and chord is a circle. Base plane's origo is rotated towards the start point
                 this.EndAngleRad = Math.PI * 2;                                                  // startAngle is initialized to 0, which is correct
             }
             else

@@ -247,7 +247,7 @@ namespace NorroRex.ModelObjects.Load
             {
                 return beam.Edge;
             }
-            else if (StructuralObject is Plate plate)
+            else if (StructuralObject is Plate plate && Point != null)
             {
                 foreach (IEdge edge in plate.Polygon.Edges)
                 {

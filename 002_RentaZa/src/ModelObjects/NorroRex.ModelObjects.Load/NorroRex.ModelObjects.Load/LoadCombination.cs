@@ -129,7 +129,7 @@ namespace NorroRex.ModelObjects.Load
             public bool EigenValue
             {
                 get => EigenValueNum > 0;
-                set => EigenValueNum = EigenValueNum == -1 ? EigenValueNum : value ? 10 : 0;
+                set => EigenValueNum = EigenValueNum != -1 ? EigenValueNum : value ? 10 : 0;
             }
             public bool DynamicEigenValue { get; set; }
             public bool BucklingSensitivity { get; set; }

@@ -26,7 +26,7 @@ namespace NorroRex.ModelObjects.General
         private readonly List<IModelObjectRef> _refs = new List<IModelObjectRef>();
         public IReadOnlyList<IModelObjectRef> Refs => _refs.AsReadOnly();
         public IEnumerable<IModelObjectRef> BackRefs => _backRefs.SelectMany(kv => kv.Value).SelectMany(kv => kv.Value);
-        public IEnumerable<IModelObjectRef> GetBackRefsWhere(eReferenceType referenceType) => _backRefs[referenceType].SelectMany(kv => kv.Value);
+        public IEnumerable<IModelObjectRef> GetBackRefsWhere(eReferenceType referenceType) => referenceType == eReferenceType.eAll ? BackRefs : _backRefs[referenceType].SelectMany(kv => kv.Value);
         public List<IModelObjectRef> GetBackRefsWhere(Func<IModelObjectRef, bool> predicate)
         {
             var result = new List<IModelObjectRef>();
@@ -358,7 +358,7 @@ namespace NorroRex.ModelObjects.General
                 switch (other)
                 {
                     case DynamicModObjRef odmr:
-                        return (this.Get.InstanceGuid == odmr.Get.InstanceGuid);
+                        return (this.Get?.InstanceGuid == odmr.Get?.InstanceGuid);
                     default:
                         return false;
                 }
@@ -366,15 +366,19 @@ namespace NorroRex.ModelObjects.General
 
             public override string ToString()
             {
-                return ReferenceHolder.ToString() + "->" + Get.ToString();
+                return ReferenceHolder.ToString() + "->" + Get?.ToString();
             }
         }
 
         public class DynamicModObjRefList : ModObjRefList<IModelObject>, IAttrProxy
         {
-            public DynamicModObjRefList(DynamicAttrDesc desc, ModelObject referenceHolder, int predefinedSize = 0) : base(referenceHolder, eReferenceType.eNotSet, predefinedSize)
+            public DynamicModObjRefList(DynamicAttrDesc desc, ModelObject referenceHolder, int predefinedSize = 0) : base(referenceHolder, eReferenceType.eNotSet, 0)
             {
                 this.Desc = desc;
+                for (int i = 0; i < predefinedSize; i++)
+                {
+                    this.Add(null);
+                }
             }
 
             public DynamicAttrDesc Desc { get; }
@@ -384,6 +388,7 @@ namespace NorroRex.ModelObjects.General
             public override void Add(IModelObject item)
             {
                 var objRef = new DynamicModObjRef(this.Desc, this._referenceHolder, item);
+                objRef.ValueChanged += this.OnValueChanged;
                 this._modObjRefs.Add(objRef);
                 this.OnCollectionChanged(objRef);
             }
@@ -462,7 +467,7 @@ namespace NorroRex.ModelObjects.General
             public event NotifyCollectionChangedEventHandler CollectionChanged;
             protected void OnCollectionChanged(ModObjRef<T> modObjRef)
             {
-                CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, modObjRef));
+                CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, modObjRef.Get));
             }
 
             public virtual void Add(T item)
@@ -627,7 +632,7 @@ namespace NorroRex.ModelObjects.General
 
         public abstract class CSModelObjectPOCProxy<T> : CSModelObjectProxy<T> where T : ModelObject, new()
         {
-            public T Value => new T();
+            public T Value { get; } = new T();
             protected override bool IsSetDerived => this.Value.IsValid();
             protected override T DeserializeDerived()
             {

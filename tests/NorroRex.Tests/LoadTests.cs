@@ -56,6 +56,8 @@ namespace NorroRex.Tests
             Geo.Near(Geo.P(0, 1500), first.Edge.EndNode.Value);
             Geo.Near(Geo.P(0, 6000), second.Edge.EndNode.Value);
             Assert.Same(Dead, second.LoadCase);
+            Assert.Same(ramp.StructuralObject, first.StructuralObject);
+            Assert.True(first.IsValid() && second.IsValid());
 
             Assert.True(ramp.SplitLoadByPoint(Geo.P(0, 0), out first, out second));
             Assert.Null(first);
@@ -70,6 +72,17 @@ namespace NorroRex.Tests
             Assert.Equal(new[] { -2, -3.5, -3.5, -6.5, -6.5, -8 }, new[] { first.Z1, first.Z2, middle.Z1, middle.Z2, last.Z1, last.Z2 });
             Geo.Near(Geo.P(0, 4500), middle.Edge.EndNode.Value);
             Assert.False(ramp.SplitLoadByTwoPoints(Geo.P(0, 4500), Geo.P(1, 1500), out _, out _, out _));
+            Assert.True(ramp.SplitLoadByTwoPoints(Geo.P(0, 6000), Geo.P(0, 6000), out first, out middle, out last));
+            Assert.Same(ramp, first);
+            Assert.Null(last);
+
+            // a load in a user coordinate system keeps that system in both halves
+            var user = new Plane(Geo.P(0, 0), Vector3D.globalY, -1 * Vector3D.globalX);
+            ramp.SetUserCoordinateSystem(user);
+            Assert.True(ramp.SplitLoadByPoint(Geo.P(0, 1500), out first, out second));
+            Assert.Equal(eLoadDirectionType.UserCoordSys, second.DirectionType);
+            Geo.Near(user, first.LocalCoordinateSystem.Value);
+            Geo.Near(user, second.LocalCoordinateSystem.Value);
         }
 
         [Theory]
@@ -96,6 +109,8 @@ namespace NorroRex.Tests
         [InlineData(new double[] { -1000, -1000, 0, 1000, -1000, 0, 1000, 3000, 0, -1000, 3000, 0 }, new double[] { 0, 3000 }, new double[] { 3000, 6000 })]
         // a wall from z=1000 to 3000 across a vertical load
         [InlineData(new double[] { -1000, 0, 1000, 1000, 0, 1000, 1000, 0, 3000, -1000, 0, 3000 }, new double[] { 1000, 3000 }, new double[] { 0, 1000, 3000, 6000 })]
+        // a diamond with two corners on the load: each corner is met by two of its edges
+        [InlineData(new double[] { 0, 1000, 0, 1000, 2000, 0, 0, 3000, 0, -1000, 2000, 0 }, new double[] { 1000, 3000 }, new double[] { 0, 1000, 3000, 6000 })]
         // a square above the load's plane
         [InlineData(new double[] { -1000, 1000, 100, 1000, 1000, 100, 1000, 3000, 100, -1000, 3000, 100 }, new double[0], new double[0])]
         public void LineLoadSplitsByPolygon(double[] corners, double[] overlapped, double[] remained)

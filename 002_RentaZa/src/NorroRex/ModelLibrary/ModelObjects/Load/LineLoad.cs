@@ -296,7 +296,13 @@ namespace NorroRex.ModelObjects.Load
             endLoad.Multiplier = startLoad.Multiplier = Multiplier;
             endLoad.LoadCase = startLoad.LoadCase = this.LoadCase;
             endLoad.Name = startLoad.Name = Name;
+            endLoad.StructuralObject = startLoad.StructuralObject = StructuralObject;
             endLoad.DirectionType = startLoad.DirectionType = DirectionType;
+            if (DirectionType == eLoadDirectionType.UserCoordSys)
+            {
+                startLoad.SetUserCoordinateSystem(LocalCoordinateSystem.Value);
+                endLoad.SetUserCoordinateSystem(LocalCoordinateSystem.Value);
+            }
             startLoad.X1 = X1;
             startLoad.Y1 = Y1;
             startLoad.Z1 = Z1;
@@ -358,6 +364,11 @@ namespace NorroRex.ModelObjects.Load
             }
 
             SplitLoadByPoint(firstPoint, out startLoad, out LineLoad restLoad);
+            if (restLoad == null)
+            {
+                midLoad = endLoad = null;
+                return true;
+            }
             restLoad.SplitLoadByPoint(secondPoint, out midLoad, out endLoad);
             return true;
         }
@@ -392,7 +403,7 @@ namespace NorroRex.ModelObjects.Load
             LineLoad remainedLoad = this;
             foreach (var intersectedPoint in intersectedPoints)
             {
-                if (!intersectedPoint.EqualsWithTolerance(loadStartPoint, 0.0001))
+                if (!intersectedPoint.EqualsWithTolerance(remainedLoad.Edge.StartNode.Value, 0.0001))
                 {
                     if (intersectedPoint.EqualsWithTolerance(loadEndPoint, 0.0001))
                         break;

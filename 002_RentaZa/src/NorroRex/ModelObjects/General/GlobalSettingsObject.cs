@@ -66,13 +66,25 @@ namespace NorroRex.ModelObjects.General
         public class DeserializationProxy : CSModelObjectProxy<GlobalSettingsObject>
         {
             public LoadCase SelfWeightCase { get; set; } = null;
+            public ModelPortion BukclingPortion { get; set; } = null;
+            public bool FirstOrderSuperposition { get; set; }
+            public double EigenValueLimit { get; set; } = 10;
+            public DynamicCalcOrder DynamicCalcOrder { get; set; }
+            public CalcType StaticCalcType { get; set; }
+            public CalcType BucklingCalcType { get; set; }
             protected override bool IsSetDerived => true;
 
             protected override GlobalSettingsObject DeserializeDerived()
             {
                 GlobalSettingsObject derived = new()
                 {
-                    SelfWeightCase = SelfWeightCase
+                    SelfWeightCase = SelfWeightCase,
+                    BukclingPortion = BukclingPortion,
+                    FirstOrderSuperposition = FirstOrderSuperposition,
+                    EigenValueLimit = EigenValueLimit,
+                    DynamicCalcOrder = DynamicCalcOrder,
+                    StaticCalcType = StaticCalcType,
+                    BucklingCalcType = BucklingCalcType
                 };
                 derived.SetOwnerGuid(OwnerGuid, false);
                 return derived;

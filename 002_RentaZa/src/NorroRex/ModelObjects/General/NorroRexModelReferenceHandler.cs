@@ -16,13 +16,16 @@ namespace NorroRex.ModelObjects.General
         }
 
         public static HashSet<ModelObject> AddReferencedModelObjects(ModelObject modelObject)
+            => AddReferencedModelObjects(modelObject, new HashSet<ModelObject>());
+
+        private static HashSet<ModelObject> AddReferencedModelObjects(ModelObject modelObject, HashSet<ModelObject> FoundObjects)
         {
             if (modelObject == null)
                 return [];
 
             //  Itt vannak azok a dolgok, amiket a PROPERTY -kben keresünk. 
             //  Őket nem szabad semmi gebaszba belerakni, mert belekerülnek a modellbe !
-            var FoundObjects = new HashSet<ModelObject> { modelObject };
+            FoundObjects.Add(modelObject);
             var properties = modelObject.GetType().GetProperties();
             foreach (PropertyInfo property in properties)
             {
@@ -32,7 +35,7 @@ namespace NorroRex.ModelObjects.General
                 if (typeof(ModelObject).IsAssignableFrom(type) || typeof(IModelObject).IsAssignableFrom(type))
                 {
                     if (property.GetValue(modelObject) is ModelObject obj && !FoundObjects.Contains(obj))
-                        FoundObjects.UnionWith(AddReferencedModelObjects(obj));
+                        AddReferencedModelObjects(obj, FoundObjects);
                 }                  
             }
             return FoundObjects;

@@ -292,7 +292,7 @@ namespace NorroRex.Serialization
 
                 if (dlg != null)
                 {
-                    deserializerFunctions.Add(descType, new KeyValuePair<Type, Func<ICSDBReader, ObjDesc, BasicErrorHandler, ModelObject>>(dlg.GetType().GetTypeInfo().GenericTypeArguments[2], dlg));
+                    deserializerFunctions.Add(descType, new KeyValuePair<Type, Func<ICSDBReader, ObjDesc, BasicErrorHandler, ModelObject>>(dlg.GetMethodInfo().ReturnType, dlg));
                 }
             }
 

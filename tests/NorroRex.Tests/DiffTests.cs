@@ -182,6 +182,10 @@ namespace NorroRex.Tests
             var e = Assert.Throws<InvalidDataException>(() => DiffBasis.DeserializeToDynamicProxy(new MemoryStream(FileWithDuplicateGuids()),
                 duplicate => throw new InvalidDataException(duplicate.Desc.ObjType)));
             Assert.Equal("STYLE", e.Message); // the node's layer writes its style first
+
+            var duplicates = new List<string>();
+            var proxies = DiffBasis.DeserializeToDynamicProxy(new MemoryStream(FileWithDuplicateGuids()), duplicate => duplicates.Add(duplicate.Desc.ObjType));
+            Assert.Equal(proxies.Count, 2 * duplicates.Count); // a handler that returns lets the file load
         }
 
         private static IAttrProxy Attr(object value)

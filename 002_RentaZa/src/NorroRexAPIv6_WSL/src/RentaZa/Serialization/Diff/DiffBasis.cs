@@ -90,7 +90,8 @@ namespace NorroRex.Serialization.Diff
                     duplicateGuidHandler(proxy);
                 else if (proxy.InstanceGuid == Guid.Empty && nullGuidHandler != null)
                     nullGuidHandler(proxy);
-                aMap.Add(proxy.InstanceGuid, proxy);
+                if (duplicateGuidHandler == null || !aMap.ContainsKey(proxy.InstanceGuid))
+                    aMap.Add(proxy.InstanceGuid, proxy);
             }
 
             return lst;

@@ -138,7 +138,7 @@ namespace NorroRex.Tests
             node.SetLayer(layer);
             var picture = new DocPicture { Name = "Front", WidthPixels = 2, HeightPixels = 1, WidthMM = 20, HeightMM = 10, Image = new byte[] { 137, 80, 78, 71 } };
             var storey = new PortionFolder { Name = "Level 1", Type = PortionType.Storey };
-            var portion = new ModelPortion { Name = "Roof", Height = 4000 };
+            var portion = new ModelPortion { Name = "Roof", Height = 4000, Type = PortionType.Portion2D };
             portion.Items.Add(node);
             model.SystemModelObject.StoreyRoot.Items.Add(storey);
             model.SystemModelObject.PortionRoot.Items.Add(portion);
@@ -160,6 +160,7 @@ namespace NorroRex.Tests
             Assert.Equal("Hall", loaded.SystemModelObject.ModelName);
             Assert.Equal("Level 1", loaded.SystemModelObject.StoreyRoot.Items.OfType<PortionFolder>().Single().Name);
             Assert.Same(loaded.GetObjectList<Node>().Single(n => n.InstanceGuid == node.InstanceGuid), loaded.SystemModelObject.PortionRoot.Items.OfType<ModelPortion>().Single().Items.Single());
+            Assert.Equal(PortionType.Portion2D, loaded.SystemModelObject.PortionRoot.Items.OfType<ModelPortion>().Single().Type);
             Assert.Equal("Steelwork", ((Layer)loaded.GetObjectList<Node>().Single(n => n.InstanceGuid == node.InstanceGuid).Layer).Name);
             Assert.Equal("SLS", loaded.GetObjectList<DesignSettings>().Single().Combinations.Single().Name);
             Assert.False(loaded.GetObjectList<PlasticHingeSettings>().Single().ResultSettings.Reactions);

@@ -21,7 +21,7 @@ namespace NorroRex.ModelObjects.General.Portions
         public string Name { get; set; }
 
         [CustomSerializedName("SYS_PORTION_Type")]
-        public PortionType Type { get; }
+        public PortionType Type { get; set; }
 
         [CustomSerializedName("SYS_PORTION_Height")]
         public double Height { get; set; }

@@ -406,6 +406,20 @@ namespace NorroRex.Tests
         }
 
         [Fact]
+        public void PointInAHoleIsNotOnThePolygonAndHolesMoveWithIt()
+        {
+            var hole = new Polygon(GeometryTools.LineChainFromPoints(new[] { Geo.P(1, 1), Geo.P(1, 2), Geo.P(2, 2), Geo.P(2, 1) }), POLYGON_type.hole);
+            var plate = new Polygon(GeometryTools.LineChainFromPoints(new[] { Geo.P(0, 0), Geo.P(4, 0), Geo.P(4, 3), Geo.P(0, 3) }), new[] { hole }, Guid.Empty);
+            Assert.False(plate.IsPointOnPolygon(Geo.P(1.5, 1.5)));
+            Assert.True(plate.IsPointOnPolygon(Geo.P(2, 1.5)));    // on the hole's edge
+            Assert.True(plate.IsPointOnPolygon(Geo.P(3, 1.5)));
+
+            var moved = plate.Transform(Transform.Translation(0, 0, 7));
+            Assert.Equal(POLYGON_type.hole, Assert.Single(moved.Holes).PolygonType);
+            Assert.False(moved.IsPointOnPolygon(Geo.P(1.5, 1.5, 7)));
+        }
+
+        [Fact]
         public void PolygonValidityAndTransform()
         {
             Assert.True(Ell.IsValid());

@@ -390,6 +390,10 @@ namespace NorroRex.ModelObjects.Geometry
             Plane polygonPlane = LocalCoordinateSystem.Value;
             if (!polygonPlane.IsPointOnPlane(point, tolerance)) return false;
             if (IsPointOnEdge(point, tolerance)) return true;
+            foreach (var hole in Holes)
+            {
+                if (!hole.IsPointOnEdge(point, tolerance) && hole.IsPointOnPolygon(point, tolerance)) return false;
+            }
 
             var boundingBox = BoundingBox;
             if (!boundingBox.Contains(point, tolerance)) return false;
@@ -498,7 +502,7 @@ namespace NorroRex.ModelObjects.Geometry
             {
                 transformedEdges.Add(edge.Transform(transformation));
             }
-            Polygon transformedPolygon = new Polygon(transformedEdges)
+            Polygon transformedPolygon = new Polygon(transformedEdges, polygonType)
             {
                 Layer = Layer,
                 OwnerGuid = OwnerGuid,
@@ -507,6 +511,7 @@ namespace NorroRex.ModelObjects.Geometry
             {
                 transformedPolygon.DynamicAttrs.Add(item.Key, item.Value);
             }
+            transformedPolygon.SetHoles(Holes.Select(hole => hole.Transform(transformation)).ToList());
             return transformedPolygon;
         }
 

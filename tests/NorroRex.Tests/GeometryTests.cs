@@ -314,6 +314,7 @@ namespace NorroRex.Tests
         [InlineData(0, 90, false, 135, 45, true, 45, 90)]     // the other one drawn clockwise
         [InlineData(300, 30, false, 0, 90, false, 0, 30)]     // across the zero angle
         [InlineData(0, 90, false, 10, 20, false, 10, 20)]     // one inside the other
+        [InlineData(270, 350, false, 330, 10, false, 330, 350)] // only the other one across the zero angle
         [InlineData(0, 90, false, 180, 270, false, 0, 0)]     // apart
         [InlineData(0, 90, false, 90, 180, false, 0, 0)]      // end to start: the code gives no overlap of zero length
         public void ArcsOnOneCircleOverlap(double s1, double e1, bool cw1, double s2, double e2, bool cw2, double from, double to)

@@ -66,10 +66,16 @@ namespace NorroRex.ModelObjects.Geometry
                 otherStart = otherStart + rotationOtherToArcPlane;
                 otherEnd = otherEnd + rotationOtherToArcPlane;
 
-                if (otherStart > 2 * Math.PI)
+                while (otherStart > arcEnd + 2 * Math.PI)
                 {
                     otherStart = otherStart - 2 * Math.PI;
                     otherEnd = otherEnd - 2 * Math.PI;
+                }
+
+                while (otherStart <= arcEnd)
+                {
+                    otherStart = otherStart + 2 * Math.PI;
+                    otherEnd = otherEnd + 2 * Math.PI;
                 }
 
                 double minStart = Math.Min(arcStart, otherStart);
@@ -178,7 +184,7 @@ namespace NorroRex.ModelObjects.Geometry
                 {
                     if (intersections[0].SinglePoint is Point3D p)
                     {
-                        if (otherArc.IsPointOnEdge(p, tol))
+                        if (checkedArc.IsPointOnEdge(p, tol) && otherArc.IsPointOnEdge(p, tol))
                         {
                             result.Add(new IntersectionData(checkedArc, otherArc, p, true, tol));
                         }

@@ -170,7 +170,9 @@ namespace NorroRex.ModelObjects.Geometry
 
       var vLine = this.EndCSPoint.Value - this.StartCSPoint.Value;
       var eps = vLine.GetSmallerAngleRad(vPointStart);
-      if ((vPointStart.Length * Math.Sin(eps)).EqualsWithTolerance(0, tolerance))
+      if ((vPointStart.Length * Math.Sin(eps)).EqualsWithTolerance(0, tolerance)
+        && vPointStart.Length <= vLine.Length + tolerance
+        && (point - this.EndCSPoint.Value).Length <= vLine.Length + tolerance)
       {
         return true;
       }

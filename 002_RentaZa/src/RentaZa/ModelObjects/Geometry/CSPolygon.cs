@@ -152,7 +152,9 @@ namespace NorroRex.ModelObjects.Geometry
     {
       if (Math.Abs(Math.Abs(target.Value.Z.UnitVector.DotProduct(this.CSCoordinateSystem.Value.Z.UnitVector)) - 1) > 1E-4)
         throw new ArgumentException("Target coordinate system must have same XY plane as the polygon plane");
+      ValueChanged -= this.HandleValueChange;
       this._coordinateSystem.Set(target);
+      ValueChanged += this.HandleValueChange;
 
       if (this._edges[0] is CSArc arc && arc.IsCircle)
       {

@@ -21,7 +21,7 @@ namespace NorroRex.ModelObjects.Geometry
                 }
             }
 
-            if (close)
+            if (close && ret.Count > 0)
             {
                 ret.Add(new Line(ret.Last().EndNode.Value, ret.First().StartNode.Value));
             }

@@ -192,6 +192,7 @@ namespace NorroRex.Tests
         [InlineData(1000, 400, 0, 400, 0.25, new double[] { 0, 100, 1000, 100 })]       // the other line reversed
         [InlineData(1200, 400, 200, 400, 0.5, new double[] { 100, 200, 1100, 200 })]    // reversed and shifted along
         [InlineData(300, 400, 1300, 400, 1, new double[] { 300, 400, 1300, 400 })]       // shifted along
+        [InlineData(24.1, 400, 1024.1, 400, 0.5, new double[] { 12.05, 200, 1012.05, 200 })] // its length 1024.1 - 24.1 rounds below 1000
         [InlineData(0, 400, 900, 400, 0.5, null)]                                        // not the same length
         public void LinkLineReferenceLine(double bx0, double by0, double bx1, double by1, double ratio, double[] expected)
         {

@@ -63,9 +63,9 @@ namespace NorroRex.ModelObjects.Structural
             _localCoordSys.ValueChanged += HandleValueChange;
         }
         public override bool IsValid() => this.LinkA?.IsValid() == true && this.LinkB?.IsValid() == true && this.Release?.IsValid() == true
-            && this.LinkA.Length == this.LinkB.Length && this.LinkA.IsParalell(this.LinkB.LineVector, 0.0001)
-            && ((this.LinkA.StartNode.Value - this.LinkB.StartNode.Value).Length == (this.LinkA.EndNode.Value - this.LinkB.EndNode.Value).Length
-                || (this.LinkB.LineVector + this.LinkA.LineVector == Vector3D.globalO && (this.LinkA.StartNode.Value - this.LinkB.EndNode.Value).Length == (this.LinkA.EndNode.Value - this.LinkB.StartNode.Value).Length));
+            && Math.Abs(this.LinkA.Length - this.LinkB.Length) < 0.0001 && this.LinkA.IsParalell(this.LinkB.LineVector, 0.0001)
+            && (Math.Abs((this.LinkA.StartNode.Value - this.LinkB.StartNode.Value).Length - (this.LinkA.EndNode.Value - this.LinkB.EndNode.Value).Length) < 0.0001
+                || ((this.LinkB.LineVector + this.LinkA.LineVector).Length < 0.0001 && Math.Abs((this.LinkA.StartNode.Value - this.LinkB.EndNode.Value).Length - (this.LinkA.EndNode.Value - this.LinkB.StartNode.Value).Length) < 0.0001));
         public bool TryGetReferenceLine(out Line3D line)
         {
             if (this.IsValid())

@@ -44,7 +44,7 @@ namespace NorroRex.Serialization
                     return Reader.ReadDouble();
                 case AttrValueType.eSTRING:
                     var strValue = Reader.ReadString();
-                    if (System.Double.TryParse(strValue, out var dval))
+                    if (System.Double.TryParse(strValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out var dval))
                         return dval;
                     throw new System.ArgumentException("Could not parse double from string provided by stream: " + strValue);
                 default: throw new System.NotImplementedException(attr.ToString());
@@ -63,7 +63,7 @@ namespace NorroRex.Serialization
                     return (float)Reader.ReadDouble();
                 case AttrValueType.eSTRING:
                     var strValue = Reader.ReadString();
-                    if (System.Single.TryParse(strValue, out var fval))
+                    if (System.Single.TryParse(strValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out var fval))
                         return fval;
                     throw new System.ArgumentException("Could not parse float from string provided by stream: " + strValue);
                 default: throw new System.NotImplementedException(attr.ToString());

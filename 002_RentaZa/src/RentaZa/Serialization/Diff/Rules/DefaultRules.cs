@@ -58,7 +58,7 @@ namespace RentaZa.Serialization.Diff.DiffRules
                     value = da.Value;
                     break;
                 case StringAttr sa:
-                    if (!double.TryParse(sa.Value, out value))
+                    if (!double.TryParse(sa.Value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out value))
                     {
                         return false;
                     }
@@ -87,7 +87,7 @@ namespace RentaZa.Serialization.Diff.DiffRules
                     var result = new List<double>();
                     foreach (var s in sa.Value)
                     {
-                        if (!double.TryParse(s, out double res))
+                        if (!double.TryParse(s, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double res))
                         {
                             return false;
                         }

@@ -171,13 +171,16 @@ namespace NorroRex.Serialization
 
     public class AttrDesc : DynamicAttrDesc
     {
-        public override string AttrName => AttributeName.ToString();
+        private readonly string _dynamicAttrName;
+
+        public override string AttrName => _dynamicAttrName ?? AttributeName.ToString();
 
         public override AttributeName AttributeName { get; }
 
         public AttrDesc(string attrName, AttrValueType attrValueType, Unit unit, string enumType = "") : base(attrName, unit, attrValueType, enumType)
         {
             AttributeName = AttributeName.Dynamic_Attr;
+            _dynamicAttrName = attrName;
         }
 
         public AttrDesc(AttributeName attributeName, AttrValueType attrValueType, Unit unit = Unit.noUnit) : base(attributeName.ToString(), unit, attrValueType)

@@ -5,7 +5,7 @@ namespace RentaZa.Serialization.Desc;
 
 public class AttrDesc : DynamicAttrDesc
 {
-    public override string AttrName => AttributeName.ToString();
+    public override string AttrName => AttributeName == RentaZa.Serialization.Desc.AttributeName.Dynamic_Attr ? base.AttrName : AttributeName.ToString();
     public override AttributeName AttributeName { get; }
 
 

@@ -233,6 +233,7 @@ namespace NorroRex.Tests
         [InlineData("Global", "Global", true)]  // not in the map: compared as it is
         [InlineData("Global,Global", "Global,Global", true)]
         [InlineData("Global,Global", "Global", false)] // lengths differ
+        [InlineData("Local,Global", "Global,Global", true)] // remapped in a list
         public void EnumRuleWithRemap(string a, string b, bool equal)
         {
             var desc = new DynamicAttrDesc("V", Unit.noUnit, AttrValueType.eINT, "eDirectionType");

@@ -156,7 +156,10 @@ namespace RentaZa.Serialization.Diff.DiffRules
                 }
                 for (int i = 0; i < aStrList.Count; i++)
                 {
-                    if (aStrList[i] != bStrList[i])
+                    string mapped = a_to_b_enumMap?.ContainsKey(aStrList[i]) == true
+                        ? a_to_b_enumMap[aStrList[i]]
+                        : aStrList[i];
+                    if (mapped != bStrList[i])
                     {
                         return false;
                     }

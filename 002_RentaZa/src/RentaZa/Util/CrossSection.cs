@@ -63,7 +63,6 @@ namespace NorroRex.Util
                     }
             }
             SectionPolygons = sectionPolygonsTemp;
-            CenterOfMass = BoundingBox.Min;
         }
 
         public Point3D CenterOfMass { get; }

@@ -27,7 +27,7 @@ namespace NorroRex.Util
                     Plane facePlane0, facePlane1;
 
                     if (!TryGetBeamCrossSectionPlaneAtPoint(beam, beam.Edge.StartNode.Value, out facePlane0, sectionCache) ||
-                        !TryGetBeamCrossSectionPlaneAtPoint(beam, beam.Edge.StartNode.Value, out facePlane1, sectionCache))
+                        !TryGetBeamCrossSectionPlaneAtPoint(beam, beam.Edge.EndNode.Value, out facePlane1, sectionCache))
                         return false;
 
                     crossSectionPlanes.Add(facePlane0);

@@ -135,7 +135,7 @@ namespace NorroRex.ModelObjects.Sections
 
         internal SecDraft_IntermediateStiffener GetDoubledStiffener()
         {
-            return new SecDraft_IntermediateStiffener( Name, PlateSegment, DistanceFrom, SecondDistance + Distance, SecondPlateSide,
+            return new SecDraft_IntermediateStiffener( Name, PlateSegment, DistanceFrom, SecondDistance, SecondPlateSide,
                                                        Type, Diameter, Length1, Height, Alpha, Radius, BucklingType )
             {
                 OwnerGuid = OwnerGuid

@@ -25,7 +25,7 @@ namespace NorroRex.MathObjects
 
         public static Color Black
         {
-            get{ return new Color(0);}
+            get{ return new Color(255, 0, 0, 0);}
         }
 
         public static Color Red

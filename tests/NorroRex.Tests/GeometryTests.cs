@@ -478,6 +478,7 @@ namespace NorroRex.Tests
             Geo.Near(Geo.P(5, 5, 0), aboutOwn.O);
             Geo.Near(Vector3D.globalY, aboutOwn.X);
             Geo.Near(-1 * Vector3D.globalX, aboutOwn.Y);
+            Geo.Near(Vector3D.globalY, new Plane(Geo.P(0, 0), Vector3D.globalX, new Vector3D(1, 1, 0)).Y);   // Y is made square to X
 
             // a vertical plane y=2 with X along global X and Y up: its normal is -Y
             var wall = new Plane(Geo.P(0, 2, 0), Vector3D.globalX, Vector3D.globalZ);

@@ -17,7 +17,7 @@ namespace NorroRex.MathObjects
 
         public Plane(Point3D origo, Vector3D xAxis, Vector3D yAxis)
         {
-            value = new Matrix4x4(xAxis.UnitVector, yAxis.UnitVector, 
+            value = new Matrix4x4(xAxis.UnitVector, (xAxis.CrossProduct(yAxis)).CrossProduct(xAxis).UnitVector, 
                 (xAxis.CrossProduct(yAxis)).UnitVector, (Vector3D)origo);
         }
 

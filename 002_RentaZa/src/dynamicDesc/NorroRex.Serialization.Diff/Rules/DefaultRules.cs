@@ -140,7 +140,8 @@ namespace NorroRex.Serialization.Diff
 
 				for (int i = 0; i < enumStrListA.Count; i++)
 				{
-					if (enumStrListA[i] != enumStrListB[i]) return false;
+					string expectedB = a_to_b_enumMap?.ContainsKey(enumStrListA[i]) == true ? a_to_b_enumMap[enumStrListA[i]] : enumStrListA[i];
+					if (expectedB != enumStrListB[i]) return false;
 				}
 				
 				// Same number of elements and all of them equal

@@ -136,6 +136,16 @@ namespace SectionTests
             Assert.Equal(new[] { plate }, design.ShearZ_PlateSegments);
         }
 
+        [Fact]
+        public void SectionGivenToBeModified_IsTheOneRebuilt()
+        {
+            var section = Build(new RolledIorH(H: 200, B: 100, Tw: 6, Tf: 10, R: 12), "I 200", eShapingMethod.ShapingMethod_HotRolled);
+            var rebuilt = SectionByMacroBuilder.Instance.BuildSectionByMacro(new RolledCHS(D: 200, T: 10), SampleModels.S355(), "CHS 200", eShapingMethod.ShapingMethod_HotRolled, out _, section);
+
+            Assert.Same(section, rebuilt);
+            Assert.True(Assert.IsType<Arc>(Assert.Single(section.GetOutlines().Single().Edges)).IsCircle);
+        }
+
         [Theory]
         [InlineData("flanges fill the height", 100f, "I")]
         [InlineData("empty name", 10f, "")]

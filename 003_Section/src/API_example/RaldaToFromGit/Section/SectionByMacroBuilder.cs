@@ -33,7 +33,7 @@ namespace NorroRex.ModelObjects.Sections
             string origin = "API", bool createRotatedCopy = false)
         {
             return SectionBuilder.BuildSectionByMacro(sectionMacro, material, name, shapingMethod,
-                out problems, null, sectionType, thTolerance, $"API {origin}", false);
+                out problems, toBeModified, sectionType, thTolerance, $"API {origin}", createRotatedCopy);
         }
     }
 }

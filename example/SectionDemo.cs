@@ -5,7 +5,7 @@ using NorroRex.ModelObjects.Sections;
 namespace Example
 {
     /// <summary>
-    /// Builds the example beam's section from a section macro through the section builder (003_Section).
+    /// Builds the example beam's section from a section macro through the section builder (Section).
     /// </summary>
     public static class SectionDemo
     {

@@ -71,7 +71,7 @@ namespace NorroRex.ModelObjects.Sections
             Vector3D X = ConvertToVector(csMatrix.X);
             Vector3D Y = ConvertToVector(csMatrix.Y);
             Vector3D Z = ConvertToVector(csMatrix.Z);
-            if (!MathUtil.EqualsWithTolerance(X.CrossProduct(Y), Z, 0.0001))
+            if (!MathUtil.EqualsWithTolerance(X.CrossProduct(Y), Z, Values.EPS))
                 throw new ArithmeticException("De-wrapped plane vectors do not create a right handed coordinate system.");
 
             return new Plane(ConvertToPoint(csMatrix.O), ConvertToVector(csMatrix.X), ConvertToVector(csMatrix.Y));

@@ -5,6 +5,7 @@ using NorroRex.MathObjects;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Structural;
 using NorroRex.Serialization;
+using NorroRex.Constants;
 
 namespace NorroRex.ModelObjects.Geometry
 {
@@ -185,7 +186,7 @@ namespace NorroRex.ModelObjects.Geometry
             get { return AngleRadian * Radius; }
         }
 
-        public bool IsCircle => Math.Abs(AngleRadian - (2.0 * Math.PI)) < 0.0001;
+        public bool IsCircle => Math.Abs(AngleRadian - (2.0 * Math.PI)) < Values.EPS;
 
         public Plane StartCrossSectionPlane
         {
@@ -328,7 +329,7 @@ namespace NorroRex.ModelObjects.Geometry
             {
                 return false;
             }
-            if (!(Length >= 0.0001))
+            if (!(Length >= Values.EPS))
             {
                 return false;
             }
@@ -370,20 +371,20 @@ namespace NorroRex.ModelObjects.Geometry
             SetLayerRecursive(layer, _origoCSPoint, alreadyDone);
         }
 
-        public bool IsPointOnEdge(Point3D point, double tolerance = 0.0001)
+        public bool IsPointOnEdge(Point3D point, double tolerance = Values.EPS)
         {
             var distVect = point - OrigoPoint;
 
-            if (distVect.Length.EqualsWithTolerance(Radius, 0.0001) && distVect.DotProduct(plane.Z).EqualsWithTolerance(0, 0.0001))
+            if (distVect.Length.EqualsWithTolerance(Radius, Values.EPS) && distVect.DotProduct(plane.Z).EqualsWithTolerance(0, Values.EPS))
             {
                 if (IsCircle)
                 {
                     return true;
                 }
 
-                double ptAngle = plane.X.GetAbsoluteAngleRad(distVect, plane.Z, 0.0001).NormaliseAngleRad();
+                double ptAngle = plane.X.GetAbsoluteAngleRad(distVect, plane.Z, Values.EPS).NormaliseAngleRad();
 
-                if ((ptAngle.EqualsWithTolerance(StartAngleRad.NormaliseAngleRad(), 0.0001)) || ptAngle.EqualsWithTolerance(EndAngleRad.NormaliseAngleRad(), 0.0001))
+                if ((ptAngle.EqualsWithTolerance(StartAngleRad.NormaliseAngleRad(), Values.EPS)) || ptAngle.EqualsWithTolerance(EndAngleRad.NormaliseAngleRad(), Values.EPS))
                 {
                     return true;
                 }
@@ -493,7 +494,7 @@ namespace NorroRex.ModelObjects.Geometry
         /// <param name="origo">Any point on the plane</param>
         /// <param name="normal">Plane normal</param>
         /// <param name="tolerance">Distance tolerance</param>
-        public bool IsOnPlane(Point3D origo, Vector3D normal, double tolerance = 0.0001)
+        public bool IsOnPlane(Point3D origo, Vector3D normal, double tolerance = Values.EPS)
         {
             return Plane.O.IsOnPlane(origo, normal, tolerance) && Plane.Z.IsParalell(normal, tolerance);
         }
@@ -505,12 +506,12 @@ namespace NorroRex.ModelObjects.Geometry
                 && Plane.IsPointOnPlane(line.EndNode.Value);
         }
 
-        public IList<IntersectionData> Intersect(IEdge other, double tolerance = 0.0001)
+        public IList<IntersectionData> Intersect(IEdge other, double tolerance = Values.EPS)
         {
             return other.Intersect(new ArcIntersection(this), tolerance);
         }
 
-        public IList<IntersectionData> Intersect(IIntersection other, double tolerance = 0.0001)
+        public IList<IntersectionData> Intersect(IIntersection other, double tolerance = Values.EPS)
         {
             return other.Intersect(this, tolerance);
         }

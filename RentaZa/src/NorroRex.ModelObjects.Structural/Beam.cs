@@ -127,7 +127,7 @@ namespace NorroRex.ModelObjects.Structural
                 var lengthToStart = (point - start).Length;
                 var lengthToEnd = (point - end).Length;
                 var Len = haunchMemb.L;
-                double tolerance = 0.0001;
+                double tolerance = Values.EPS;
                 if (Len >= lengthToStart + lengthToEnd - tolerance)
                     yield return haunchMemb;
             }

@@ -2,6 +2,7 @@ using NorroRex.MathObjects;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using ModelComparer.ObjectComparators.ComparisonParameters;
+using NorroRex.Constants;
 
 namespace ModelComparer.ObjectComparators {
     public class EdgeComparator : IModelObjectComparator {
@@ -34,15 +35,15 @@ namespace ModelComparer.ObjectComparators {
 
         private static bool PositionsAreEqual(Line a, Line b) {
             return
-                MathUtil.EqualsWithTolerance(a.StartNode.Value, b.StartNode.Value, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.EndNode.Value, b.EndNode.Value, 0.0001);
+                MathUtil.EqualsWithTolerance(a.StartNode.Value, b.StartNode.Value, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.EndNode.Value, b.EndNode.Value, Values.EPS);
         }
 
         private static bool PositionsAreEqual(Arc a, Arc b) {
             return
-                MathUtil.EqualsWithTolerance(a.StartNode.Value, b.StartNode.Value, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.EndNode.Value, b.EndNode.Value, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.MidPoint, b.MidPoint, 0.0001);
+                MathUtil.EqualsWithTolerance(a.StartNode.Value, b.StartNode.Value, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.EndNode.Value, b.EndNode.Value, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.MidPoint, b.MidPoint, Values.EPS);
         }
 
         private static bool PlanesAreEqual(IEdge a, IEdge b) {
@@ -50,7 +51,7 @@ namespace ModelComparer.ObjectComparators {
         }
 
         private static bool LengthsAreEqual(IEdge a, IEdge b) {
-            return MathUtil.EqualsWithTolerance(a.Length, b.Length, 0.0001);
+            return MathUtil.EqualsWithTolerance(a.Length, b.Length, Values.EPS);
         }
     }
 }

@@ -2,6 +2,7 @@ using NorroRex.MathObjects;
 using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Load;
 using ModelComparer.ObjectComparators.ComparisonParameters.Load;
+using NorroRex.Constants;
 
 namespace ModelComparer.ObjectComparators {
     public class LineLoadComparator : IModelObjectComparator {
@@ -34,26 +35,26 @@ namespace ModelComparer.ObjectComparators {
 
         private static bool LoadIntensitiesAreEqual(LineLoad a, LineLoad b) {
             return
-                MathUtil.EqualsWithTolerance(a.X1, b.X1, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.X2, b.X2, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.Y1, b.Y1, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.Y2, b.Y2, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.Z1, b.Z1, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.Z2, b.Z2, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.Multiplier, b.Multiplier, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.LocalCoordinateSystem.Value, b.LocalCoordinateSystem.Value, 0.0001);
+                MathUtil.EqualsWithTolerance(a.X1, b.X1, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.X2, b.X2, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.Y1, b.Y1, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.Y2, b.Y2, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.Z1, b.Z1, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.Z2, b.Z2, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.Multiplier, b.Multiplier, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.LocalCoordinateSystem.Value, b.LocalCoordinateSystem.Value, Values.EPS);
         }
 
         private static bool PositionsAreEqual(LineLoad a, LineLoad b) {
             var comparator = new EdgeComparator();
             return
                 comparator.PositionsAreEqual(a.Edge, b.Edge) &&
-                MathUtil.EqualsWithTolerance(a.Pos1, b.Pos1, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.Pos2, b.Pos2, 0.0001) &&
+                MathUtil.EqualsWithTolerance(a.Pos1, b.Pos1, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.Pos2, b.Pos2, Values.EPS) &&
                 a.End1 == b.End1 &&
                 a.End2 == b.End2 &&
-                MathUtil.EqualsWithTolerance(a.EccY, b.EccY, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.EccZ, b.EccZ, 0.0001) &&
+                MathUtil.EqualsWithTolerance(a.EccY, b.EccY, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.EccZ, b.EccZ, Values.EPS) &&
                 a.EccType == b.EccType;
         }
     }

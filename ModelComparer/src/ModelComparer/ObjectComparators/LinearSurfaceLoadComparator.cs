@@ -3,6 +3,7 @@ using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Load;
 using ModelComparer.ObjectComparators.ComparisonParameters.Load;
+using NorroRex.Constants;
 
 namespace ModelComparer.ObjectComparators {
     public class LinearSurfaceLoadComparator : IModelObjectComparator {
@@ -44,19 +45,19 @@ namespace ModelComparer.ObjectComparators {
 
         private static bool LoadIntensitiesAreEqual(LinearSurfaceLoad a, LinearSurfaceLoad b) {
             return
-                MathUtil.EqualsWithTolerance(a.Multiplier, b.Multiplier, 0.0001) &&
-                MathUtil.EqualsWithTolerance(a.LocalCoordinateSystem.Value, b.LocalCoordinateSystem.Value, 0.0001) &&
+                MathUtil.EqualsWithTolerance(a.Multiplier, b.Multiplier, Values.EPS) &&
+                MathUtil.EqualsWithTolerance(a.LocalCoordinateSystem.Value, b.LocalCoordinateSystem.Value, Values.EPS) &&
                 LoadsAreEqual(a, b);
         }
 
         private static bool LoadsAreEqual(LinearSurfaceLoad a, LinearSurfaceLoad b) {
-            if (a.Point1.HasValue && b.Point1.HasValue && MathUtil.EqualsWithTolerance(a.Point1.Value, b.Point1.Value, 0.0001)) {
-                if (a.Point2.HasValue && b.Point2.HasValue && MathUtil.EqualsWithTolerance(a.Point2.Value, b.Point2.Value, 0.0001)) {
-                    if (a.Point3.HasValue == b.Point3.HasValue && (!a.Point3.HasValue || MathUtil.EqualsWithTolerance(a.Point3.Value, b.Point3.Value, 0.0001))) {
+            if (a.Point1.HasValue && b.Point1.HasValue && MathUtil.EqualsWithTolerance(a.Point1.Value, b.Point1.Value, Values.EPS)) {
+                if (a.Point2.HasValue && b.Point2.HasValue && MathUtil.EqualsWithTolerance(a.Point2.Value, b.Point2.Value, Values.EPS)) {
+                    if (a.Point3.HasValue == b.Point3.HasValue && (!a.Point3.HasValue || MathUtil.EqualsWithTolerance(a.Point3.Value, b.Point3.Value, Values.EPS))) {
                         return
-                            MathUtil.EqualsWithTolerance(a.Load1, b.Load1, 0.0001) &&
-                            MathUtil.EqualsWithTolerance(a.Load2, b.Load2, 0.0001) &&
-                            MathUtil.EqualsWithTolerance(a.Load3, b.Load3, 0.0001);
+                            MathUtil.EqualsWithTolerance(a.Load1, b.Load1, Values.EPS) &&
+                            MathUtil.EqualsWithTolerance(a.Load2, b.Load2, Values.EPS) &&
+                            MathUtil.EqualsWithTolerance(a.Load3, b.Load3, Values.EPS);
                     }
                 }
             }

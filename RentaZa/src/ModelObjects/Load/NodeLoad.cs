@@ -251,7 +251,7 @@ namespace NorroRex.ModelObjects.Load
             {
                 foreach (IEdge edge in plate.Polygon.Edges)
                 {
-                    if (edge.IsPointOnEdge(Point.Value, 0.0001)) return edge;
+                    if (edge.IsPointOnEdge(Point.Value, Values.EPS)) return edge;
                 }
             }
 

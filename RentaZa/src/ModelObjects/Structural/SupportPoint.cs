@@ -121,7 +121,7 @@ namespace NorroRex.ModelObjects.Structural
                    Edge.IsValid();
 
             return isValid && StructuralObject?.IsValid() == true
-                   && Edge.IsPointOnEdge(CSPoint.Value, 0.0001)
+                   && Edge.IsPointOnEdge(CSPoint.Value, Values.EPS)
                    && StructuralObject.IsReferenceEdge(Edge);
         }
 

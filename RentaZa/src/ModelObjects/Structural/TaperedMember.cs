@@ -106,7 +106,7 @@ namespace NorroRex.ModelObjects.Structural
             int checkSum = 0;
             for (int i = 0; i < sectionMacro.Data.Length; i++)
             {
-                if (!MathUtil.EqualsWithTolerance(sectionMacro.Data[i], otherSectionMacro.Data[i], 0.0001))
+                if (!MathUtil.EqualsWithTolerance(sectionMacro.Data[i], otherSectionMacro.Data[i], Values.EPS))
                 {
                     checkSum++;
                 }
@@ -120,7 +120,7 @@ namespace NorroRex.ModelObjects.Structural
             if (checkSum == 1 &&
                 GetSectionHeight(sectionMacro, out float height) &&
                 GetSectionHeight(otherSectionMacro, out float otherHeight) &&
-                MathUtil.EqualsWithTolerance(height, otherHeight, 0.0001))
+                MathUtil.EqualsWithTolerance(height, otherHeight, Values.EPS))
             {
                 return false;
             }

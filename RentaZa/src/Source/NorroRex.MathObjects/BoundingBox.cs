@@ -1,4 +1,5 @@
 using System;
+using NorroRex.Constants;
 
 namespace NorroRex.MathObjects
 {
@@ -41,7 +42,7 @@ namespace NorroRex.MathObjects
             return new BoundingBox(b, b);
         }
 
-        public bool Contains(Point3D point, double tolerance = 0.0001)
+        public bool Contains(Point3D point, double tolerance = Values.EPS)
         {
             bool flag = point.X >= Min.X && point.X <= Max.X || MathUtil.EqualsWithTolerance(point.X, Max.X, tolerance) || MathUtil.EqualsWithTolerance(point.X, Min.X, tolerance);
             bool flag2 = point.Y >= Min.Y && point.Y <= Max.Y || MathUtil.EqualsWithTolerance(point.Y, Max.Y, tolerance) || MathUtil.EqualsWithTolerance(point.Y, Min.Y, tolerance);
@@ -49,12 +50,12 @@ namespace NorroRex.MathObjects
             return flag && flag2 && flag3;
         }
 
-        public bool Contains(BoundingBox other, double tolerance = 0.0001)
+        public bool Contains(BoundingBox other, double tolerance = Values.EPS)
         {
             return Contains(other.Max, tolerance) && Contains(other.Min, tolerance);
         }
 
-        public bool HasCommonVolume(BoundingBox other, double tolerance = 0.0001)
+        public bool HasCommonVolume(BoundingBox other, double tolerance = Values.EPS)
         {
             return other.Min.X <= Max.X + tolerance && Min.X <= other.Max.X + tolerance && other.Min.Y <= Max.Y + tolerance && Min.Y <= other.Max.Y + tolerance && other.Min.Z <= Max.Z + tolerance && Min.Z <= other.Max.Z + tolerance;
         }

@@ -1,4 +1,5 @@
 using System;
+using NorroRex.Constants;
 
 namespace NorroRex.MathObjects
 {
@@ -14,12 +15,12 @@ namespace NorroRex.MathObjects
             return b == 0 || Math.Abs((a - b) / b) <= tolerance;
         }
 
-        public static bool EqualsWithTolerance(this Vector3D a, Vector3D b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this Vector3D a, Vector3D b, double tolerance = Values.EPS)
         {
             return Math.Abs((a - b).Length) <= tolerance;
         }
 
-        public static bool EqualsWithTolerance(this Plane a, Plane b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this Plane a, Plane b, double tolerance = Values.EPS)
         {
             if (Math.Abs((a.O - b.O).Length) <= tolerance)
             {
@@ -41,7 +42,7 @@ namespace NorroRex.MathObjects
             return false;
         }
 
-        public static bool PlaneOrientationEqualsWithTolerance(Plane a, Plane b, double tolerance = 0.0001)
+        public static bool PlaneOrientationEqualsWithTolerance(Plane a, Plane b, double tolerance = Values.EPS)
         {
             if (Math.Abs((a.X - b.X).Length) <= tolerance)
             {
@@ -61,12 +62,12 @@ namespace NorroRex.MathObjects
             return false;
         }
 
-        public static bool EqualsWithTolerance(this Point3D a, Point3D b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this Point3D a, Point3D b, double tolerance = Values.EPS)
         {
             return Math.Abs((a - b).Length) <= tolerance;
         }
 
-        public static bool EqualsWithTolerance(this double a, double b, double tolerance = 0.0001)
+        public static bool EqualsWithTolerance(this double a, double b, double tolerance = Values.EPS)
         {
             if (a.Equals(b))
                 return true;

@@ -1,3 +1,4 @@
+using NorroRex.Constants;
 namespace NorroRex.MathObjects
 {
     // This structure represents a rigid 3D Cartesian Coordinate System
@@ -70,7 +71,7 @@ namespace NorroRex.MathObjects
         {
             return MathUtil.ShiftAndWrap(O.GetHashCode(), 4) ^ MathUtil.ShiftAndWrap(X.GetHashCode(), 2) ^ Y.GetHashCode();
         }
-        public bool OrientationEqualsWithTolerance(Plane other, double tolerance = 0.0001)
+        public bool OrientationEqualsWithTolerance(Plane other, double tolerance = Values.EPS)
         {
             return MathUtil.PlaneOrientationEqualsWithTolerance(this, other, tolerance);
         }
@@ -100,7 +101,7 @@ namespace NorroRex.MathObjects
             return new Plane(newO, newX, newY);
         }
 
-        public bool IsPointOnPlane(Point3D point, double tolerance = 0.0001)
+        public bool IsPointOnPlane(Point3D point, double tolerance = Values.EPS)
         {
             if(MathUtil.EqualsWithTolerance(point, O, tolerance)) 
                 return true;

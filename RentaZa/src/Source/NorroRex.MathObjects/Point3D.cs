@@ -1,4 +1,5 @@
 using System;
+using NorroRex.Constants;
 
 namespace NorroRex.MathObjects
 {
@@ -70,14 +71,14 @@ namespace NorroRex.MathObjects
         {
             return Math.Sqrt((this.X - origin.X) * (this.X - origin.X) + (this.Y - origin.Y) * (this.Y - origin.Y) + (this.Z - origin.Z) * (this.Z - origin.Z));
         }
-        public bool IsOnPlane(Point3D origo, Vector3D normal, double tolerance = 0.0001)
+        public bool IsOnPlane(Point3D origo, Vector3D normal, double tolerance = Values.EPS)
         {
             var d = normal.DotProduct(origo - this);
             return MathUtil.EqualsWithTolerance(this, origo, tolerance) ||
                    MathUtil.EqualsWithTolerance(0, d, tolerance);
         }
 
-        public static bool IsCollinear(Point3D a, Point3D b, Point3D c, double tolerance = 0.0001)
+        public static bool IsCollinear(Point3D a, Point3D b, Point3D c, double tolerance = Values.EPS)
         {
             if (MathUtil.EqualsWithTolerance(a, b, tolerance)
                 || MathUtil.EqualsWithTolerance(a, c, tolerance)

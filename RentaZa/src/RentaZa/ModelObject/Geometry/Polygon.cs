@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using NorroRex.Constants;
 using static NorroRex.ModelObjects.General.ModelObject;
 
 namespace NorroRex.ModelObjects.Geometry
@@ -187,7 +188,7 @@ namespace NorroRex.ModelObjects.Geometry
         public void SetCoordinateSystem(CoordinateSystem target)
         {
             //first check if the target coordinate system's XY plane is parallell with the polygon plane
-            if (Math.Abs(Math.Abs(target.Value.Z.UnitVector.DotProduct(LocalCoordinateSystem.Value.Z.UnitVector)) - 1) > 0.0001)
+            if (Math.Abs(Math.Abs(target.Value.Z.UnitVector.DotProduct(LocalCoordinateSystem.Value.Z.UnitVector)) - 1) > Values.EPS)
                 throw new ArgumentException("Target coordinate system must have same XY plane as the polygon plane");
             if (_edges[0] is Arc cSArc && cSArc.IsCircle)
             {
@@ -375,7 +376,7 @@ namespace NorroRex.ModelObjects.Geometry
             return true;
         }
 
-        public bool IsPointOnEdge(Point3D point, double tolerance = 0.0001)
+        public bool IsPointOnEdge(Point3D point, double tolerance = Values.EPS)
         {
             foreach (var edge in Edges)
             {
@@ -385,7 +386,7 @@ namespace NorroRex.ModelObjects.Geometry
             return false;
         }
 
-        public bool IsPointOnPolygon(Point3D point, double tolerance = 0.0001)
+        public bool IsPointOnPolygon(Point3D point, double tolerance = Values.EPS)
         {
             Plane polygonPlane = LocalCoordinateSystem.Value;
             if (!polygonPlane.IsPointOnPlane(point, tolerance)) return false;

@@ -1,6 +1,7 @@
 using NorroRex.MathObjects;
 using System;
 using System.Collections.Generic;
+using NorroRex.Constants;
 
 namespace NorroRex.ModelObjects.Geometry
 {
@@ -8,13 +9,13 @@ namespace NorroRex.ModelObjects.Geometry
     {
         private Arc arc;
 
-        public IList<IntersectionData> Intersect(Line line, double tolerance = 0.0001)
+        public IList<IntersectionData> Intersect(Line line, double tolerance = Values.EPS)
         {
             LineIntersection lineIntersect = new LineIntersection(line);
             return lineIntersect.Intersect(arc, tolerance);
         }
 
-        public IList<IntersectionData> Intersect(Arc other, double tolerance = 0.0001)
+        public IList<IntersectionData> Intersect(Arc other, double tolerance = Values.EPS)
         {
             List<IntersectionData> returnVal = new List<IntersectionData>();
 
@@ -158,7 +159,7 @@ namespace NorroRex.ModelObjects.Geometry
             return returnVal;
         }
 
-        private Point3D Intersect(Plane plane, Line line, double tolerance = 0.0001)
+        private Point3D Intersect(Plane plane, Line line, double tolerance = Values.EPS)
         {
             Vector3D planeNormal = plane.Z;
             Vector3D planeRelativeCenter = plane.O - Plane.GlobalXY.O;
@@ -174,7 +175,7 @@ namespace NorroRex.ModelObjects.Geometry
             arc = _arc;
         }
 
-        internal static bool TryGetTangentialIntersection(IList<IntersectionData> intersections, Arc checkedArc, Arc otherArc, out List<IntersectionData> result, double tol = 0.0001)
+        internal static bool TryGetTangentialIntersection(IList<IntersectionData> intersections, Arc checkedArc, Arc otherArc, out List<IntersectionData> result, double tol = Values.EPS)
         {
             result = new List<IntersectionData>();
 

@@ -1,5 +1,6 @@
 using System;
 using NorroRex.MathObjects;
+using NorroRex.Constants;
 
 namespace NorroRex.ModelObjects.Geometry
 {
@@ -26,7 +27,7 @@ namespace NorroRex.ModelObjects.Geometry
         public bool IsOnOtherEndPoint { get; }
 
 
-        public IntersectionData(IEdge edge, IEdge other, Point3D singlePoint, bool tangential, double tolerance = 0.0001)
+        public IntersectionData(IEdge edge, IEdge other, Point3D singlePoint, bool tangential, double tolerance = Values.EPS)
         {
             Edge = edge;
             Other = other;
@@ -40,7 +41,7 @@ namespace NorroRex.ModelObjects.Geometry
             IsOnOtherEndPoint = Other.EndNode.Value.EqualsWithTolerance(singlePoint);
         }
 
-        public IntersectionData(IEdge edge, IEdge other, IEdge overlap, double tolerance = 0.0001)
+        public IntersectionData(IEdge edge, IEdge other, IEdge overlap, double tolerance = Values.EPS)
         {
             Edge = edge;
             Other = other;
@@ -48,10 +49,10 @@ namespace NorroRex.ModelObjects.Geometry
             singlePoint = null;
             Tangential = false;
             Tolerance = tolerance;
-            IsOnEdgeStartPoint = Overlap.IsPointOnEdge(Edge.StartNode.Value, 0.0001);
-            IsOnEdgeEndPoint = Overlap.IsPointOnEdge(Edge.EndNode.Value, 0.0001);
-            IsOnOtherStartPoint =  Overlap.IsPointOnEdge(Other.StartNode.Value, 0.0001);
-            IsOnOtherEndPoint = Overlap.IsPointOnEdge(Other.EndNode.Value, 0.0001);
+            IsOnEdgeStartPoint = Overlap.IsPointOnEdge(Edge.StartNode.Value, Values.EPS);
+            IsOnEdgeEndPoint = Overlap.IsPointOnEdge(Edge.EndNode.Value, Values.EPS);
+            IsOnOtherStartPoint =  Overlap.IsPointOnEdge(Other.StartNode.Value, Values.EPS);
+            IsOnOtherEndPoint = Overlap.IsPointOnEdge(Other.EndNode.Value, Values.EPS);
         }
 
         public TResult Visit<TResult>(Func<Point3D, TResult> pointIntersection, Func<IEdge, TResult> overlappingIntersection)

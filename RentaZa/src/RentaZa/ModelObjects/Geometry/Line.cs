@@ -5,6 +5,7 @@ using NorroRex.Serialization;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using NorroRex.Constants;
 
 namespace NorroRex.ModelObjects.Geometry
 {
@@ -104,7 +105,7 @@ namespace NorroRex.ModelObjects.Geometry
                 return false;
             }
 
-            if (Length < 0.0001 || this.InstanceGuid == Guid.Empty)
+            if (Length < Values.EPS || this.InstanceGuid == Guid.Empty)
             {
                 return false;
             }
@@ -125,12 +126,12 @@ namespace NorroRex.ModelObjects.Geometry
             SetLayerRecursive(layer, EndNode, alreadyDone);
         }
 
-        public bool IsPointOnEdge(Point3D point, double tolerance = 0.0001)
+        public bool IsPointOnEdge(Point3D point, double tolerance = Values.EPS)
         {
             return PointDistanceFromLine(point, tolerance).EqualsWithTolerance(0, tolerance);
         }
 
-        public double PointDistanceFromLine(Point3D point, double tolerance = 0.0001)
+        public double PointDistanceFromLine(Point3D point, double tolerance = Values.EPS)
         {
             Point3D lineStart = StartNode.Value;
             Point3D lineEnd = EndNode.Value;
@@ -145,7 +146,7 @@ namespace NorroRex.ModelObjects.Geometry
             return (point - projection).Length;
         }
 
-        public bool IsParalell(Vector3D direction, double tolerance = 0.0001)
+        public bool IsParalell(Vector3D direction, double tolerance = Values.EPS)
         {
             return LineVector.IsParalell(direction, tolerance);
         }
@@ -174,17 +175,17 @@ namespace NorroRex.ModelObjects.Geometry
             EndNode.Value *= MathObjects.Transform.Translation(x, y, z);
         }
 
-        public bool IsOnPlane(Point3D origo, Vector3D normal, double tolerance = 0.0001)
+        public bool IsOnPlane(Point3D origo, Vector3D normal, double tolerance = Values.EPS)
         {
             return StartNode.Value.IsOnPlane(origo, normal, tolerance) && EndNode.Value.IsOnPlane(origo, normal, tolerance);
         }
 
-        public IList<IntersectionData> Intersect(IEdge other, double tolerance = 0.0001)
+        public IList<IntersectionData> Intersect(IEdge other, double tolerance = Values.EPS)
         {
             return other.Intersect(new LineIntersection(this), tolerance);
         }
 
-        public IList<IntersectionData> Intersect(IIntersection other, double tolerance = 0.0001)
+        public IList<IntersectionData> Intersect(IIntersection other, double tolerance = Values.EPS)
         {
             return other.Intersect(this, tolerance);
         }

@@ -238,7 +238,7 @@ namespace NorroRex.ModelObjects.Load
         public bool GetForcesAtPoint(Point3D point, out double x, out double y, out double z)
         {
             x = y = z= 0;
-            if (!Edge.IsPointOnEdge(point, 0.0001))
+            if (!Edge.IsPointOnEdge(point, Values.EPS))
                 return false;
 
             switch (Edge)
@@ -272,17 +272,17 @@ namespace NorroRex.ModelObjects.Load
             startLoad = new LineLoad();
             endLoad = new LineLoad();
 
-            if (!Edge.IsPointOnEdge(point, 0.0001))
+            if (!Edge.IsPointOnEdge(point, Values.EPS))
                 return false;
 
-            if (point.EqualsWithTolerance(Edge.StartNode.Value, 0.0001))
+            if (point.EqualsWithTolerance(Edge.StartNode.Value, Values.EPS))
             {
                 startLoad = null;
                 endLoad = this;
                 return true;
             }
 
-            if (point.EqualsWithTolerance(Edge.EndNode.Value, 0.0001))
+            if (point.EqualsWithTolerance(Edge.EndNode.Value, Values.EPS))
             {
                 endLoad = null;
                 startLoad = this;
@@ -358,7 +358,7 @@ namespace NorroRex.ModelObjects.Load
                 secondPoint = temp;
             }
 
-            if (!Edge.IsPointOnEdge(firstPoint, 0.0001) || !Edge.IsPointOnEdge(secondPoint, 0.0001))
+            if (!Edge.IsPointOnEdge(firstPoint, Values.EPS) || !Edge.IsPointOnEdge(secondPoint, Values.EPS))
             {
                 return false;
             }
@@ -386,7 +386,7 @@ namespace NorroRex.ModelObjects.Load
             remainedLoads = new List<LineLoad>();
 
             if (!Edge.IsOnPlane(polygon.LocalCoordinateSystem.O, polygon.LocalCoordinateSystem.Z, 
-                0.0001))
+                Values.EPS))
                 return false;
 
             var intersectedPoints = GetIntersectionPoints(polygon);
@@ -403,9 +403,9 @@ namespace NorroRex.ModelObjects.Load
             LineLoad remainedLoad = this;
             foreach (var intersectedPoint in intersectedPoints)
             {
-                if (!intersectedPoint.EqualsWithTolerance(remainedLoad.Edge.StartNode.Value, 0.0001))
+                if (!intersectedPoint.EqualsWithTolerance(remainedLoad.Edge.StartNode.Value, Values.EPS))
                 {
-                    if (intersectedPoint.EqualsWithTolerance(loadEndPoint, 0.0001))
+                    if (intersectedPoint.EqualsWithTolerance(loadEndPoint, Values.EPS))
                         break;
 
                     remainedLoad.SplitLoadByPoint(intersectedPoint, out LineLoad startLoad, out LineLoad endLoad);
@@ -436,7 +436,7 @@ namespace NorroRex.ModelObjects.Load
 
             foreach (var edges in intersectionPolygon.Edges)
             {
-                intersectionDatas.AddRange(edges.Intersect(Edge, 0.0001));
+                intersectionDatas.AddRange(edges.Intersect(Edge, Values.EPS));
             }
             foreach (var intersectionData in intersectionDatas)
             {
@@ -454,8 +454,8 @@ namespace NorroRex.ModelObjects.Load
             bool overlapped = false;
             Point3D middlePoint;
             if (Edge.EvaluateEdgeAtParameter(out middlePoint, 0.001))
-                overlapped = intersectionPolygon.IsPointOnPolygon(loadStartPoint, 0.0001) &&
-                             intersectionPolygon.IsPointOnPolygon(middlePoint, 0.0001);
+                overlapped = intersectionPolygon.IsPointOnPolygon(loadStartPoint, Values.EPS) &&
+                             intersectionPolygon.IsPointOnPolygon(middlePoint, Values.EPS);
             return overlapped;
         }
 

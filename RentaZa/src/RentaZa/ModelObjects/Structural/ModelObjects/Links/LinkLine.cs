@@ -3,6 +3,7 @@ using NorroRex.ModelObjects.General;
 using NorroRex.ModelObjects.Geometry;
 using NorroRex.ModelObjects.Structural;
 using System;
+using NorroRex.Constants;
 
 namespace NorroRex.ModelObjects.Structural
 {
@@ -63,9 +64,9 @@ namespace NorroRex.ModelObjects.Structural
             _localCoordSys.ValueChanged += HandleValueChange;
         }
         public override bool IsValid() => this.LinkA?.IsValid() == true && this.LinkB?.IsValid() == true && this.Release?.IsValid() == true
-            && Math.Abs(this.LinkA.Length - this.LinkB.Length) < 0.0001 && this.LinkA.IsParalell(this.LinkB.LineVector, 0.0001)
-            && (Math.Abs((this.LinkA.StartNode.Value - this.LinkB.StartNode.Value).Length - (this.LinkA.EndNode.Value - this.LinkB.EndNode.Value).Length) < 0.0001
-                || ((this.LinkB.LineVector + this.LinkA.LineVector).Length < 0.0001 && Math.Abs((this.LinkA.StartNode.Value - this.LinkB.EndNode.Value).Length - (this.LinkA.EndNode.Value - this.LinkB.StartNode.Value).Length) < 0.0001));
+            && Math.Abs(this.LinkA.Length - this.LinkB.Length) < Values.EPS && this.LinkA.IsParalell(this.LinkB.LineVector, Values.EPS)
+            && (Math.Abs((this.LinkA.StartNode.Value - this.LinkB.StartNode.Value).Length - (this.LinkA.EndNode.Value - this.LinkB.EndNode.Value).Length) < Values.EPS
+                || ((this.LinkB.LineVector + this.LinkA.LineVector).Length < Values.EPS && Math.Abs((this.LinkA.StartNode.Value - this.LinkB.EndNode.Value).Length - (this.LinkA.EndNode.Value - this.LinkB.StartNode.Value).Length) < Values.EPS));
         public bool TryGetReferenceLine(out Line3D line)
         {
             if (this.IsValid())

@@ -347,7 +347,7 @@ namespace NorroRex.Connection
 
                     foreach (Guid guid in ownerGuids)
                     {
-                        tmpWriter.Write(guid.ToByteArray());
+                        tmpWriter.Write(guid.ToBigEndianByteArray());
                     }
 
                     ms.Position = 0;

@@ -88,7 +88,7 @@ namespace NorroRexHost
                         Delete(ReadGuids(reader, GuidUtil.FromBigEndianByteArray), obj => obj.InstanceGuid);
                         break;
                     case "DeleteByOwner":
-                        Delete(ReadGuids(reader, bytes => new Guid(bytes)), obj => obj.OwnerGuid);
+                        Delete(ReadGuids(reader, GuidUtil.FromBigEndianByteArray), obj => obj.OwnerGuid);
                         break;
                     case "SendObjsByTypes":
                         SendObjsByTypes(pipe, ReadStrings(ReadExactly(reader, checked((int)reader.ReadUInt64()))));

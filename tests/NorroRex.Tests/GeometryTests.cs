@@ -179,6 +179,15 @@ namespace NorroRex.Tests
             Assert.False(arc.IsValid());
         }
 
+        [Fact]
+        public void ArcBuiltEmptyKeepsItsNodesOnItsValues()
+        {
+            var arc = new Arc { Radius = 10, Plane = Plane.GlobalXY, EndAngleRad = Math.PI / 2 };
+            Geo.Near(Geo.OnCircle(0), arc.StartNode.Value);
+            Geo.Near(Geo.OnCircle(90), arc.EndNode.Value);
+            Geo.Near(Geo.P(5, 5), arc.LocalCoordinateSystem.Value.O);
+        }
+
         [Theory]
         [InlineData(0, 10, 0, true)]      // clockwise from 30 deg down through 0 ...
         [InlineData(330, 10, 0, true)]    // ... to 300 deg

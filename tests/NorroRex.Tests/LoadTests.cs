@@ -147,6 +147,15 @@ namespace NorroRex.Tests
         }
 
         [Fact]
+        public void LoadTransferSurfaceGivenBeamsKeepsThemBySelection()
+        {
+            var beam = BeamOn(new Line(Geo.P(0, 0), Geo.P(4000, 0)));
+            var surface = new LoadTransferSurface(Geo.Polygon(Geo.P(0, 0), Geo.P(4000, 0), Geo.P(4000, 3000), Geo.P(0, 3000)), new[] { beam });
+            Assert.Same(beam, surface.Beams.Single());
+            Assert.Equal(eBeamDefType.BySelection, surface.BeamDefType);
+        }
+
+        [Fact]
         public void NodeLoadTakesItsBeamEdgeUnlessGivenOne()
         {
             var edge = new Line(Geo.P(0, 0), Geo.P(0, 6000));

@@ -231,6 +231,7 @@ namespace NorroRex.ModelObjects.Geometry
             _endCSPoint.ValueChanged += HandleValueChange;
             _origoCSPoint.ValueChanged += HandleValueChange;
             _LocalCoordinateSystem.ValueChanged += HandleValueChange;
+            ValueChanged += HandleValueChange;
         }
 
         public Arc(double radius, double startAngleRad, double endAngleRad, Plane plane, bool clockwise = true)

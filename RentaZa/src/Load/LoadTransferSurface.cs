@@ -88,13 +88,13 @@ namespace NorroRex.ModelObjects.Load
             : this()
         {
             Polygon = polygon;
+            BeamDefType = beamDefType;
             if (beams != null)
                 foreach (var beam in beams)
                 {
                     Beams.Add(beam);
                 }
 
-            BeamDefType = beamDefType;
             DistributionMethod = distMethod;
             Name = name;
             LoadEccZ = loadEccZ;

@@ -345,6 +345,7 @@ namespace NorroRex.ModelObjects.Geometry
             this._endCSPoint.ValueChanged += this.HandleValueChange;
             this._origoCSPoint.ValueChanged += this.HandleValueChange;
             this._LocalCoordinateSystem.ValueChanged += this.HandleValueChange;
+            this.ValueChanged += this.HandleValueChange;
         }
 
         /// <summary>
